@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Unity stores enum fields as integers; reordering members changes saved values.
+/// </summary>
+[Serializable]
+public enum ConstraintAxis
+{
+	X,
+	Y,
+	Z
+}

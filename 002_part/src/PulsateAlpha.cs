@@ -1,0 +1,77 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Changes only r, g and b by equal steps, leaving alpha as it is, so the object pulses between
+/// dark and bright.
+/// </summary>
+[Serializable]
+public class PulsateAlpha : MonoBehaviour
+{
+    /// <summary>
+    /// Colour change per second for each channel. At 8, a sweep from 1 to 0 takes 0.125 s, about 8
+    /// frames at 60 fps.
+    /// </summary>
+    public float fadeLerpConstant;
+    bool goDown;
+
+    public PulsateAlpha()
+    {
+        fadeLerpConstant = 8f;
+        goDown = true;
+    }
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual void Update()
+    {
+        // Only red is tested to decide when to turn, so green and blue simply follow it by the
+        // same step.
+        if (goDown)
+        {
+            float r = this.renderer.material.color.r - (fadeLerpConstant * Time.deltaTime);
+            // Color is a struct, so it is copied, changed and written back to the material.
+            Color color = this.renderer.material.color;
+            color.r = r;
+            this.renderer.material.color = color;
+            float g = this.renderer.material.color.g - (fadeLerpConstant * Time.deltaTime);
+            Color color2 = this.renderer.material.color;
+            color2.g = g;
+            this.renderer.material.color = color2;
+            float b = this.renderer.material.color.b - (fadeLerpConstant * Time.deltaTime);
+            Color color3 = this.renderer.material.color;
+            color3.b = b;
+            this.renderer.material.color = color3;
+            // The turn happens once red has passed below 0 or above 1 by up to one step.
+            if (!(this.renderer.material.color.r >= 0f))
+            {
+                goDown = false;
+            }
+        }
+        else
+        {
+            float r2 = this.renderer.material.color.r + (fadeLerpConstant * Time.deltaTime);
+            Color color4 = this.renderer.material.color;
+            color4.r = r2;
+            this.renderer.material.color = color4;
+            float g2 = this.renderer.material.color.g + (fadeLerpConstant * Time.deltaTime);
+            Color color5 = this.renderer.material.color;
+            color5.g = g2;
+            this.renderer.material.color = color5;
+            float b2 = this.renderer.material.color.b + (fadeLerpConstant * Time.deltaTime);
+            Color color6 = this.renderer.material.color;
+            color6.b = b2;
+            this.renderer.material.color = color6;
+            if (!(this.renderer.material.color.r <= 1f))
+            {
+                goDown = true;
+            }
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}
