@@ -8,7 +8,7 @@ public class CrashController : MonoBehaviour
 
 	private Car car;
 
-	public override void OnCollisionEnter(Collision collInfo)
+	public virtual void OnCollisionEnter(Collision collInfo)
 	{
 		if (enabled && collInfo.contacts.Length > 0) {
 			// Full strength at relative speed 12.5; a glancing hit keeps at least 0.3 of it.
@@ -21,7 +21,7 @@ public class CrashController : MonoBehaviour
 		}
 	}
 
-	public override void Main()
+	public virtual void Main()
 	{
 		sound = (SoundController) transform.root.GetComponent(typeof(SoundController));
 		car = (Car) transform.GetComponent(typeof(Car));

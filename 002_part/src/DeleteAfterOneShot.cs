@@ -6,17 +6,17 @@ public class DeleteAfterOneShot : MonoBehaviour
 {
 	public float Delay;
 	
-	public override void Start()
+	public virtual void Start()
 	{
 		// Delay is in seconds, counted from Start.
 		Destroy(this.gameObject, Delay);
 	}
 
-	public override void Update()
+	public virtual void Update()
 	{
 	}
 	
-	public override void Main()
+	public virtual void Main()
 	{
 	}
 }

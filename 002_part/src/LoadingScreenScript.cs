@@ -17,7 +17,7 @@ public class LoadingScreenScript : MonoBehaviour
 		waitOneFrame = true; 
 	}
 	
-	public override void Start()
+	public virtual void Start()
 	{
 		EscapeMenu.ResetMenu();
 		EscapeMenu.isShowing = false;
@@ -29,7 +29,7 @@ public class LoadingScreenScript : MonoBehaviour
 		indexToUse = UnityEngine.Random.Range(0, LoadingScreenImages.Length);
 	}
 	
-	public override void Update()
+	public virtual void Update()
 	{
 		// The first frame skips the check because loading may not have begun yet.
 		if(waitOneFrame == true)
@@ -45,7 +45,7 @@ public class LoadingScreenScript : MonoBehaviour
 		}
 	}
 	
-	public override void OnGUI()
+	public virtual void OnGUI()
 	{
 		Color tempColor = GUI.color;
 		GUI.color = Color.white;
@@ -64,7 +64,7 @@ public class LoadingScreenScript : MonoBehaviour
 		GUI.Label(new Rect(14 * Screen.width / 15 - 200, 14 * Screen.height / 15 - 70, 200, 70), "Loading...", newStyle);
 	}
 
-	public override void Main()
+	public virtual void Main()
 	{
 	}
 }
