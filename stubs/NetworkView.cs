@@ -1,0 +1,42 @@
+// Stand-in for the game engine's (UnityEngine) legacy networking: network views and RPCs on this peer.
+using System;
+using System.Reflection;
+
+namespace UnityEngine {
+	public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
+
+	[AttributeUsage(AttributeTargets.Method)]
+	public class RPCAttribute : Attribute { }
+
+	public struct NetworkViewID {
+		static int last;
+		int id;
+		public static NetworkViewID unassigned { get { return new NetworkViewID(); } }
+		internal static NetworkViewID Next() { return new NetworkViewID { id = ++last }; }
+		public bool isMine { get { return true; } }
+		public NetworkPlayer owner { get { return Network.player; } }
+		public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
+		public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
+		public override bool Equals(object o) { return o is NetworkViewID && ((NetworkViewID)o).id == id; }
+		public override int GetHashCode() { return id; }
+		public override string ToString() { return "ViewID " + id; }
+	}
+
+	public class NetworkView : Behaviour {
+		public NetworkViewID viewID = NetworkViewID.Next();
+
+		// Calls the [RPC] method `name` on this object's behaviours where the mode reaches this peer.
+		public void RPC(string name, RPCMode mode, params object[] args) {
+			if(mode == RPCMode.Others || mode == RPCMode.OthersBuffered || mode == RPCMode.Server && !Network.isServer)
+				return;
+			foreach(MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>())
+				for(Type t = b.GetType(); t != null; t = t.BaseType) {
+					MethodInfo m = t.GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+					if(m != null && m.IsDefined(typeof(RPCAttribute), true)) {
+						m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null);
+						break;
+					}
+				}
+		}
+	}
+}
