@@ -798,6 +798,7 @@ public class MenuScript : MonoBehaviour {
 
 								PlayerPrefs.SetInt("SINGLEPLAYER", 0);
 								PlayerPrefs.SetInt("IS_SERVER", 1);
+								PlayerPrefs.SetString("GAMETYPE", "Jalbero_Dead_Sky_v1");
 								PlayerPrefs.SetString("COMMENT", mapSceneNames[i] + "|" + addr);
 								PlayerPrefs.SetString("GAMENAME", tempLobbyName);
 								PlayerPrefs.SetString("PASSWORD", tempLobbyPass);
