@@ -36,7 +36,7 @@ public class HelicopterController : MonoBehaviour
 
 	public virtual void Start()
 	{
-		this.heliModel.GetComponent("heli-land");
+		this.heliModel.GetComponent("heli_land");
 	}
 
 	public virtual void FixedUpdate()
@@ -60,13 +60,13 @@ public class HelicopterController : MonoBehaviour
 		{
 			num2 = 0.5f * Input.GetAxis("Vertical");
 			// Climbing clears the ground flag and makes the body kinematic again.
-			RuntimeServices.SetProperty(this.heliModel.GetComponent("heli-land"), "hit", false);
+			RuntimeServices.SetProperty(this.heliModel.GetComponent("heli_land"), "hit", false);
 			this.rigidbody.isKinematic = true;
 		}
 		else
 		{
 			// Landed while not climbing: physics takes over and stored motion is zeroed.
-			if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(this.heliModel.GetComponent("heli-land"), "hit")))
+			if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(this.heliModel.GetComponent("heli_land"), "hit")))
 			{
 				this.rigidbody.isKinematic = false;
 				this.forw = 0f;
