@@ -22,6 +22,8 @@ public class timedParticleDelete : MonoBehaviour {
 					transform.GetChild(a).particleEmitter.emit = false;
 			}
 		}
+		else
+			Timer2 = Timer2 + 1f * Time.deltaTime;
 	}
 
 	public virtual void Reset() {
