@@ -20,7 +20,17 @@ static class Game {
 		Log.Clear();
 		UnityEngine.Random.seed = 1;
 		typeof(MenuScript).GetField("firstMenuLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		PlayerPrefs.SetString("MSIP", "test-" + Guid.NewGuid().ToString("N"));
+		MasterServer.ipAddress = "test-" + Guid.NewGuid().ToString("N");
+		PlayerPrefs.SetString("MSIP", MasterServer.ipAddress);
+	}
+
+	// A game of the menu's type listed on this test's master server, hosted by this process.
+	public static void Listed(string name, string password = "", int players = 1) {
+		MasterServer.Change(list => {
+			HostData h = new HostData { gameType = "Jalbero_Dead_Sky_v1", gameName = name, comment = "Arena|7", port = 25001, guid = name, playerLimit = 4, password = password, pid = Environment.ProcessId };
+			for(int i = 1; i < players; i++) h.clients.Add(Environment.ProcessId);
+			list.Add(h);
+		});
 	}
 
 	public static void Load(string scene) {

@@ -71,15 +71,6 @@ public class MenuTests {
 		Game.Frame(() => { Input.Click(r.x + 1, r.y + 1); Input.Type(text); });
 	}
 
-	// A game listed on the master server, hosted by this process.
-	static void Listed(string name, string password = "", int players = 1) {
-		MasterServer.Change(list => {
-			HostData h = new HostData { gameType = Type, gameName = name, comment = "Arena|7", port = 25001, guid = name, playerLimit = 4, password = password, pid = Environment.ProcessId };
-			for(int i = 1; i < players; i++) h.clients.Add(Environment.ProcessId);
-			list.Add(h);
-		});
-	}
-
 	static string[] Rows() {
 		return GUI.frameControls.Where(c => c.kind == "Label").Select(c => c.text.Trim()).Where(t => t == "Alpha" || t == "Bravo" || t == "Charlie").ToArray();
 	}
@@ -116,7 +107,7 @@ public class MenuTests {
 	public void HostGameStartsAListedServer() {
 		Game.Fresh();
 		Start();
-		Listed("Taken");
+		Game.Listed("Taken");
 		Pick("Host Game");
 		Assert.True(Game.Shows(Environment.UserName + "'s Lobby"));
 		Field(0, new string('\b', 40));
@@ -143,7 +134,7 @@ public class MenuTests {
 	public void JoinGameAsksThePasswordAndConnects() {
 		Game.Fresh();
 		Start();
-		Listed("Bob's Game", "pw");
+		Game.Listed("Bob's Game", "pw");
 		Pick("Join Game");
 		Pick("  Bob's Game");
 		Assert.True(Game.Shows("Enter Password:"));
@@ -164,9 +155,9 @@ public class MenuTests {
 	public void BrowseListFiltersAndSorts() {
 		Game.Fresh();
 		Start();
-		Listed("Alpha", players: 1);
-		Listed("Bravo", players: 3);
-		Listed("Charlie", players: 2);
+		Game.Listed("Alpha", players: 1);
+		Game.Listed("Bravo", players: 3);
+		Game.Listed("Charlie", players: 2);
 		Pick("Join Game");
 		Game.Click("  Players");
 		string[] first = Rows();
@@ -182,7 +173,7 @@ public class MenuTests {
 	public void BrowseErrors() {
 		Game.Fresh();
 		Start();
-		Listed("Bob's Game");
+		Game.Listed("Bob's Game");
 		Pick("Join Game");
 		foreach(string typed in new[] { "127.0.0.1", "@Nowhere" }) {
 			Field(0, typed);

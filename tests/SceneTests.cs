@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -282,55 +281,37 @@ public class SceneTests {
 		}
 	}
 
-	// The example host in another process, serving the arena, for a client to join.
-	static Process Host() {
-		string prefs = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".txt");
-		File.WriteAllText(prefs, "i IS_SERVER 1\n");
-		var i = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Example.dll") + "\" Arena") {
-			RedirectStandardInput = true, RedirectStandardOutput = true };
-		i.Environment["PLAYERPREFS_FILE"] = prefs;
-		Process p = Process.Start(i);
-		p.StandardInput.WriteLine();
-		while(!p.StandardOutput.ReadLine().Contains("worm_theme")) {}
-		return p;
-	}
-
 	static GameObject Spit(Vector3 at, Vector3 dir) { return NetObjMgr.Instantiate("WormSpit", at, Quaternion.LookRotation(dir)); }
 
 	[Fact]
 	public void SpitBurstsOnGroundOrPlayerAndOnlyTheServerDamages() {
-		Process host = null;
-		try {
-			foreach(bool server in new[] { true, false }) {
-				Game.Fresh();
-				if(server) PlayerPrefs.SetInt("SINGLEPLAYER", 1);
-				else {
-					host = Host();
-					PlayerPrefs.SetString("IP", "127.0.0.1");
-					PlayerPrefs.SetInt("PORT", 25001);
-				}
-				Game.Load("Arena");
-				Assert.True(RunUntil(() => Game.Find<PlayerMovement>() != null, 0.1f));
-				Assert.Equal(!server, Network.isClient);
-				PlayerMovement p = Game.Find<PlayerMovement>();
-				p.transform.position = new Vector3(50, 0, 50);
-				GameObject hit = Spit(new Vector3(50, 1, 47), Vector3.forward);
-				Game.Run(0.3f);
-				Assert.Equal(server ? 85 : 100, p.Health);
-				Assert.Equal(server, hit == null);
-				Assert.Equal(server ? 1 : 0, Named("SpitSplash(Clone)").Length);
+		foreach(bool server in new[] { true, false }) {
+			Game.Fresh();
+			if(server) PlayerPrefs.SetInt("SINGLEPLAYER", 1);
+			else {
+				Game.Listed("Host");
+				PlayerPrefs.SetString("IP", "127.0.0.1");
+				PlayerPrefs.SetInt("PORT", 25001);
 			}
-			GameObject fall = Spit(new Vector3(20, 2, 0), new Vector3(0, -1, 1));
-			Game.Run(0.1f);
-			Assert.True(fall != null && fall.transform.position.y > 0);
-			Game.Run(0.1f);
-			Assert.True(fall == null);
-			Transform splash = Named("SpitSplash(Clone)").Single();
-			Assert.Equal(0, splash.position.y);
-			Assert.InRange(splash.position.z, 1.5f, 2.5f);
-		} finally {
-			if(host != null) { host.Kill(); host.WaitForExit(); }
+			Game.Load("Arena");
+			Assert.True(RunUntil(() => Game.Find<PlayerMovement>() != null, 0.1f));
+			Assert.Equal(!server, Network.isClient);
+			PlayerMovement p = Game.Find<PlayerMovement>();
+			p.transform.position = new Vector3(50, 0, 50);
+			GameObject hit = Spit(new Vector3(50, 1, 47), Vector3.forward);
+			Game.Run(0.3f);
+			Assert.Equal(server ? 85 : 100, p.Health);
+			Assert.Equal(server, hit == null);
+			Assert.Equal(server ? 1 : 0, Named("SpitSplash(Clone)").Length);
 		}
+		GameObject fall = Spit(new Vector3(20, 2, 0), new Vector3(0, -1, 1));
+		Game.Run(0.1f);
+		Assert.True(fall != null && fall.transform.position.y > 0);
+		Game.Run(0.1f);
+		Assert.True(fall == null);
+		Transform splash = Named("SpitSplash(Clone)").Single();
+		Assert.Equal(0, splash.position.y);
+		Assert.InRange(splash.position.z, 1.5f, 2.5f);
 	}
 
 	[Fact]
