@@ -316,7 +316,7 @@ public class MenuScript : MonoBehaviour {
 			if(GUI.Button(new Rect(-(Screen.width/3) + (Screen.width/2) - 50, -50 + (Screen.height/2) + 100 - 60, 100, 50), new GUIContent("OK", "0"), lblStyle) || didReturn || (cInput.GetButtonDown("Action") && curSelectedItem == 0) && Time.time - lastAction > actionDelayTime) {
 				lastAction = Time.time;
 				
-				PlayerPrefs.SetString("PASSWORD", tempJoinPass);
+				PlayerPrefs.SetString("PASSWORD", tempJoinPass.Replace("\n", string.Empty));
 				VerifyConnectToHost();
 				
 				showEnterPassword = false;
