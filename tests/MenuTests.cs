@@ -143,9 +143,8 @@ public class MenuTests {
 		Assert.True(Game.Shows("Incorrect password"));
 		Pick("OK");
 		Pick("  Bob's Game");
-		Field(0, "pw");
-		Pick("OK");
-		Game.Run(0.06f);
+		Field(0, "pw\n");
+		Game.Run(0.08f);
 		Assert.Equal("Arena", Application.loadedLevelName);
 		Assert.True(Network.isClient);
 	}
