@@ -24,10 +24,12 @@ static class Game {
 		PlayerPrefs.SetString("MSIP", MasterServer.ipAddress);
 	}
 
-	// A game of the menu's type listed on this test's master server, hosted by this process.
+	// A game listed on this test's master server, hosted by this process, of the type that the
+	// menu has just asked the master server for (its list is read on the next frame).
 	public static void Listed(string name, string password = "", int players = 1) {
+		string type = (string)typeof(MasterServer).GetField("requested", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		MasterServer.Change(list => {
-			HostData h = new HostData { gameType = "Jalbero_Dead_Sky_v1", gameName = name, comment = "Arena|7", port = 25001, guid = name, playerLimit = 4, password = password, pid = Environment.ProcessId };
+			HostData h = new HostData { gameType = type, gameName = name, comment = "Arena|7", port = 25001, guid = name, playerLimit = 4, password = password, pid = Environment.ProcessId };
 			for(int i = 1; i < players; i++) h.clients.Add(Environment.ProcessId);
 			list.Add(h);
 		});

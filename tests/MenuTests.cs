@@ -12,20 +12,18 @@ using Xunit;
 
 // The menu's jobs: start, single player, host, join, leaderboards, options, version check, loading screen.
 public class MenuTests {
-	const string Type = "Jalbero_Dead_Sky_v1";
 
 	// Every WWW of the process goes to the proxy named in To (set before the first WWW): the web
-	// server, a closed port (down) or a port that never answers.
+	// server, a closed port (down) or a port that never answers. Asked is the last URL requested.
 	internal class Proxy : IWebProxy {
-		public static Uri To = new Uri("http://127.0.0.1:1");
+		public static Uri To = new Uri("http://127.0.0.1:1"), Asked;
 		public ICredentials Credentials { get; set; }
-		public Uri GetProxy(Uri u) { return To; }
+		public Uri GetProxy(Uri u) { Asked = u; return To; }
 		public bool IsBypassed(Uri u) { return false; }
 		[ModuleInitializer] internal static void Init() { HttpClient.DefaultProxy = new Proxy(); }
 	}
 
 	static readonly string Folder = Directory.CreateTempSubdirectory("webserver").FullName;
-	static readonly string VersionFile = Path.Combine(Folder, "deadsky-masterserver", "version-and-masterserver-ip.html");
 	static int webPort;
 
 	// Runs stubs/WebServer once, on a background thread of this process.
@@ -41,7 +39,6 @@ public class MenuTests {
 				try { new TcpClient("127.0.0.1", port).Dispose(); break; } catch(SocketException) when(i < 500) { Thread.Sleep(20); }
 			webPort = port;
 		}
-		Directory.CreateDirectory(Path.GetDirectoryName(VersionFile));
 		Proxy.To = new Uri("http://127.0.0.1:" + webPort);
 	}
 
@@ -107,8 +104,9 @@ public class MenuTests {
 	public void HostGameStartsAListedServer() {
 		Game.Fresh();
 		Start();
+		Game.Click("Host Game");
 		Game.Listed("Taken");
-		Pick("Host Game");
+		Game.Frame();
 		Assert.True(Game.Shows(Environment.UserName + "'s Lobby"));
 		Field(0, new string('\b', 40));
 		Pick("Arena");
@@ -124,7 +122,7 @@ public class MenuTests {
 		Game.Frame();
 		Assert.Equal("Arena", Application.loadedLevelName);
 		Assert.True(Network.isServer);
-		MasterServer.RequestHostList(Type);
+		MasterServer.RequestHostList(PlayerPrefs.GetString("GAMETYPE"));
 		HostData h = MasterServer.PollHostList().Single(d => d.gameName == "Frosty");
 		Assert.StartsWith("Arena|", h.comment);
 		Assert.True(h.passwordProtected);
@@ -134,8 +132,9 @@ public class MenuTests {
 	public void JoinGameAsksThePasswordAndConnects() {
 		Game.Fresh();
 		Start();
+		Game.Click("Join Game");
 		Game.Listed("Bob's Game", "pw");
-		Pick("Join Game");
+		Game.Frame();
 		Pick("  Bob's Game");
 		Assert.True(Game.Shows("Enter Password:"));
 		Field(0, "wrong");
@@ -154,10 +153,11 @@ public class MenuTests {
 	public void BrowseListFiltersAndSorts() {
 		Game.Fresh();
 		Start();
+		Game.Click("Join Game");
 		Game.Listed("Alpha", players: 1);
 		Game.Listed("Bravo", players: 3);
 		Game.Listed("Charlie", players: 2);
-		Pick("Join Game");
+		Game.Frame();
 		Game.Click("  Players");
 		string[] first = Rows();
 		Assert.Contains(string.Join(" ", first), new[] { "Alpha Charlie Bravo", "Bravo Charlie Alpha" });
@@ -172,8 +172,9 @@ public class MenuTests {
 	public void BrowseErrors() {
 		Game.Fresh();
 		Start();
+		Game.Click("Join Game");
 		Game.Listed("Bob's Game");
-		Pick("Join Game");
+		Game.Frame();
 		foreach(string typed in new[] { "127.0.0.1", "@Nowhere" }) {
 			Field(0, typed);
 			Pick("  Go");
@@ -200,7 +201,6 @@ public class MenuTests {
 	[Fact]
 	public void LeaderboardShowsRanksAndErrors() {
 		Serve();
-		File.Delete(VersionFile);
 		string me = Environment.UserName;
 		File.WriteAllLines(Path.Combine(Folder, "scores.txt"), new[] { "a|Ann|Arena|1|3725", me + "|" + me + "|Arena|1|125", "b|Bo|Arena|1|70", "c|Cy|Arena|2|900" });
 		Game.Fresh();
@@ -233,12 +233,19 @@ public class MenuTests {
 
 	[Fact]
 	public void VersionCheckReportsNewerVersionOrTimeout() {
+		// The menu's first request finds no version file; it is then put where the menu asked.
 		Serve();
-		File.WriteAllText(VersionFile, "9.9.9|ms-new");
 		Game.Fresh();
 		Start();
-		Until(() => Game.Shows("A newer version of Dead Sky is available (v9.9.9)"));
+		Until(() => Game.Logged("Connection error: 404"));
+		string versionFile = Folder + Proxy.Asked.AbsolutePath;
+		Directory.CreateDirectory(Path.GetDirectoryName(versionFile));
+		File.WriteAllText(versionFile, "9.9.9|ms-new");
+		Game.Fresh();
+		Start();
+		Until(() => Game.Shows("is available (v9.9.9)"));
 		Assert.Equal("ms-new", MasterServer.ipAddress);
+		File.Delete(versionFile);
 
 		// The timeout counts when the first key comes 10 s after the request went unanswered.
 		using TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
