@@ -162,7 +162,9 @@ static class Scenes {
 		GameObject b = Go(n);
 		b.AddComponent<Light>().range = 40;
 		b.AddComponent<fadeOutLight>();
-		b.AddComponent<timedParticleDelete>().Delay = 2;
+		timedParticleDelete t = b.AddComponent<timedParticleDelete>();
+		t.Delay = 2;
+		t.EmitStop = 0.5f;
 		Go("Sparks", 0, 0, 0, b.transform).AddComponent<ParticleEmitter>();
 		return Prefab(b);
 	}
