@@ -14,7 +14,7 @@ namespace UnityEngine {
 		public float alpha;
 
 		public override string ToString() {
-			string s = string.Format(CultureInfo.InvariantCulture, "{0} \"{1}\" ({2:0},{3:0} {4:0}x{5:0})", kind, text, rect.x, rect.y, rect.width, rect.height);
+			string s = string.Format(CultureInfo.InvariantCulture, "{0} \"{1}\" ({2:0},{3:0} {4:0}x{5:0})", kind, text == null ? null : text.Replace("\n", "\\n"), rect.x, rect.y, rect.width, rect.height);
 			return alpha < 1f ? s + string.Format(CultureInfo.InvariantCulture, " alpha {0:0.00}", alpha) : s;
 		}
 	}
