@@ -37,16 +37,15 @@ namespace UnityEngine {
 			done = true;
 		}
 
-		/// <summary>null: next frame; WaitForSeconds: scaled time; Coroutine: its end; anything with isDone (WWW): until true.</summary>
+		/// <summary>null: next frame; WaitForSeconds: scaled time; Coroutine: its end; WWW: until done.</summary>
 		internal bool Ready() {
 			switch (wait) {
 				case null: return true;
 				case WaitForSeconds _: return Time.timeD >= until - 1e-6;
 				case Coroutine c: return c.done;
+				case WWW w: return w.isDone;
 			}
-			var p = wait.GetType().GetProperty("isDone");
-			var f = wait.GetType().GetField("isDone");
-			return p != null ? (bool)p.GetValue(wait) : f == null || (bool)f.GetValue(wait);
+			return true;
 		}
 	}
 }

@@ -22,17 +22,6 @@ namespace UnityEngine {
 		internal static string sessionGuid; // the server's guid (own entry) or the host's (client)
 		static string[] pending; // ip, port, guid, password of an attempt settled next frame
 
-		// Server: the clients listed in its entry; client: the server.
-		public static NetworkPlayer[] connections {
-			get {
-				int n = isClient ? 1 : 0;
-				if(isServer)
-					foreach(HostData h in MasterServer.ReadEntries(null))
-						if(h.guid == sessionGuid) n = h.connectedPlayers - 1;
-				return new NetworkPlayer[n];
-			}
-		}
-
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat) {
 			if(isServer || isClient) return NetworkConnectionError.AlreadyConnectedToAnotherServer;
 			pending = null;
@@ -115,12 +104,7 @@ namespace UnityEngine {
 		}
 
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group) {
-			Object copy = Object.Instantiate(prefab, position, rotation);
-			GameObject go = copy as GameObject;
-			if(go != null)
-				foreach(NetworkView v in go.GetComponentsInChildren<NetworkView>())
-					v.viewID = NetworkViewID.Next();
-			return copy;
+			return Object.Instantiate(prefab, position, rotation);
 		}
 
 		internal static void Reset() {

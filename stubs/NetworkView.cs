@@ -8,23 +8,10 @@ namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Method)]
 	public class RPCAttribute : Attribute { }
 
-	public struct NetworkViewID {
-		static int last;
-		int id;
-		public static NetworkViewID unassigned { get { return new NetworkViewID(); } }
-		internal static NetworkViewID Next() { return new NetworkViewID { id = ++last }; }
-		public bool isMine { get { return true; } }
-		public NetworkPlayer owner { get { return Network.player; } }
-		public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
-		public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
-		public override bool Equals(object o) { return o is NetworkViewID && ((NetworkViewID)o).id == id; }
-		public override int GetHashCode() { return id; }
-		public override string ToString() { return "ViewID " + id; }
-	}
+	// Who dealt a hit; the game only hands it on.
+	public struct NetworkViewID { }
 
 	public class NetworkView : Behaviour {
-		public NetworkViewID viewID = NetworkViewID.Next();
-
 		// Calls the [RPC] method `name` on this object's behaviours where the mode reaches this peer.
 		public void RPC(string name, RPCMode mode, params object[] args) {
 			if(mode == RPCMode.Others || mode == RPCMode.OthersBuffered || mode == RPCMode.Server && !Network.isServer)

@@ -34,10 +34,7 @@ public class PlayerSpawnScript : MonoBehaviour {
 	}
 
 	void SpawnPlayer() {
-		if(Network.isServer || Network.isClient)
-			Network.Instantiate(PlayerPrefab, transform.position, transform.rotation, 0);
-		else
-			Instantiate(PlayerPrefab, transform.position, transform.rotation);
+		Network.Instantiate(PlayerPrefab, transform.position, transform.rotation, 0);
 	}
 
 	void OnDisconnectedFromServer(NetworkDisconnection info) {
