@@ -21,6 +21,7 @@ namespace UnityEngine {
 		internal static int serverPort, serverLimit;
 		internal static string sessionGuid; // the server's guid (own entry) or the host's (client)
 		static string[] pending; // ip, port, guid, password of an attempt settled next frame
+		static long nextHostCheck; // when a client next looks for its host's entry (ms)
 
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat) {
 			if(isServer || isClient) return NetworkConnectionError.AlreadyConnectedToAnotherServer;
@@ -51,6 +52,12 @@ namespace UnityEngine {
 		}
 
 		internal static void OnFrame() {
+			if(isClient && System.Environment.TickCount64 >= nextHostCheck) {
+				nextHostCheck = System.Environment.TickCount64 + 1000;
+				bool hostListed = false;
+				MasterServer.Change(list => hostListed = list.Exists(h => h.guid == sessionGuid));
+				if(!hostListed && End()) EngineHost.Broadcast("OnDisconnectedFromServer", NetworkDisconnection.LostConnection);
+			}
 			if(pending == null) return;
 			string[] p = pending;
 			pending = null;

@@ -128,11 +128,13 @@ public class MenuTests {
 		Assert.True(h.passwordProtected);
 	}
 
+	// Two games on one address: the one picked from the list is the one the map connects to.
 	[Fact]
 	public void JoinGameAsksThePasswordAndConnects() {
 		Game.Fresh();
 		Start();
 		Game.Click("Join Game");
+		Game.Listed("Frost Den", "other");
 		Game.Listed("Bob's Game", "pw");
 		Game.Frame();
 		Pick("  Bob's Game");
@@ -146,6 +148,8 @@ public class MenuTests {
 		Game.Run(0.08f);
 		Assert.Equal("Arena", Application.loadedLevelName);
 		Assert.True(Network.isClient);
+		Assert.NotNull(Game.Find<PlayerMovement>());
+		MasterServer.Change(list => Assert.Equal(2, list.Single(h => h.gameName == "Bob's Game").connectedPlayers));
 	}
 
 	// Filter by name, sort by a column, the same column again reverses.

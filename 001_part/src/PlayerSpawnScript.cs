@@ -22,7 +22,10 @@ public class PlayerSpawnScript : MonoBehaviour {
 			MasterServer.RegisterHost(PlayerPrefs.GetString("GAMETYPE"), PlayerPrefs.GetString("GAMENAME"), PlayerPrefs.GetString("COMMENT"));
 		} else {
 			// The player is placed once the connection is made.
-			Network.Connect(PlayerPrefs.GetString("IP"), PlayerPrefs.GetInt("PORT"), PlayerPrefs.GetString("PASSWORD"));
+			if(PlayerPrefs.GetString("GUID") != "")
+				Network.Connect(PlayerPrefs.GetString("GUID"), PlayerPrefs.GetString("PASSWORD"));
+			else
+				Network.Connect(PlayerPrefs.GetString("IP"), PlayerPrefs.GetInt("PORT"), PlayerPrefs.GetString("PASSWORD"));
 			return;
 		}
 		
