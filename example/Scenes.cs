@@ -178,7 +178,7 @@ static class Scenes {
 	}
 
 	static void DriveCutscene() {
-		MainCamera(0, 2, -8);
+		Watch(MainCamera(0, 2, -8), g => "at " + R(g.transform.position, 1) + " yaw " + Q(g.transform.eulerAngles.y, 5) + " pitch " + Q(g.transform.eulerAngles.x, 5));
 		GameObject d = Go("Cutscene", 0, 2, -8);
 		DriveEndCutscene c = d.AddComponent<DriveEndCutscene>();
 		c.Audio = d.AddComponent<AudioSource>();

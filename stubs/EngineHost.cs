@@ -88,8 +88,10 @@ namespace UnityEngine {
 						c.started = true;
 						if (Send(c, "Start") is IEnumerator e) StartCoroutine((MonoBehaviour)c, e);
 					}
-				Call("FixedUpdate");
-				Physics.Step(Time.deltaTime);
+				if (Time.deltaTime > 0) { // no fixed step while the game is paused
+					Call("FixedUpdate");
+					Physics.Step(Time.deltaTime);
+				}
 				Call("Update");
 				foreach (Coroutine co in coroutines.ToArray()) {
 					if (co.owner.destroyed || !co.owner.go.activeInHierarchy) co.done = true;

@@ -64,6 +64,10 @@ public class SceneTests {
 		Assert.True(Camera.main.GetComponent<GrayscaleEffect>().enabled);
 		Assert.True(Game.Logged("[audio] gameover"));
 		Assert.Equal(deaths + 1, SteamContext.Instance.GetStat("SinglePlayerDeaths"));
+		Transform heli = Game.Find<HelicopterController>().transform;
+		Vector3 held = heli.position;
+		Hold(KeyCode.UpArrow, 0.2f); // Game Over holds the fixed step: the helicopter does not climb
+		Assert.Equal(held, heli.position);
 		Game.Click("Restart");
 		Game.Frame();
 		Assert.Equal(2, Game.Log.Count(l => l == "[level] Drive"));
