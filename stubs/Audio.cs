@@ -16,15 +16,15 @@ namespace UnityEngine {
 		public float volume = 1f;
 		public bool loop;
 		bool playing;
-		float started;
+		float playStarted;
 
 		// Plays until Stop, or (not looping) until the clip's length has passed in scaled time.
-		public bool isPlaying { get { return playing && clip != null && (loop || Time.time - started < clip.length); } }
+		public bool isPlaying { get { return playing && clip != null && (loop || Time.time - playStarted < clip.length); } }
 
 		public void Play() {
 			if(clip == null) return;
 			playing = true;
-			started = Time.time;
+			playStarted = Time.time;
 			Log(clip, volume);
 		}
 

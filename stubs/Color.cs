@@ -9,14 +9,11 @@ namespace UnityEngine {
 		public static Color red => new Color(1, 0, 0);
 		public static Color yellow => new Color(1, 0.921568632f, 0.0156862754f);
 		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
 	}
 
 	public struct Rect {
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
-		public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
-		public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
 	}
 }

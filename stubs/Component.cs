@@ -15,17 +15,12 @@ namespace UnityEngine {
 
 		public Component GetComponent(Type t) => go.GetComponent(t);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(string type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
-		public Animation animation => go.animation;
 		public Renderer renderer => go.renderer;
 		public Light light => go.light;
 		public ParticleEmitter particleEmitter => go.particleEmitter;
 		public Rigidbody rigidbody => go.rigidbody;
 		public NetworkView networkView => go.networkView;
-		public Camera camera => go.camera;
 	}
 
 	public class Behaviour : Component {

@@ -19,7 +19,6 @@ namespace UnityEngine {
 		}
 
 		public AnimationState this[string name] { get { AnimationState s; return states.TryGetValue(name, out s) ? s : null; } }
-		public bool IsPlaying(string name) { return current == name; }
 		public bool Play(string name) { if(!states.ContainsKey(name)) return false; current = name; return true; }
 		public void CrossFade(string name) { Play(name); }
 	}
@@ -36,7 +35,6 @@ namespace UnityEngine {
 	// material and mesh: the first use on each component makes its own copy, as the engine does
 	// (so copies made by Instantiate do not share them).
 	public class Renderer : Component {
-		public bool enabled = true;
 		Material mat = new Material();
 		public Material material { get { if(mat.user != this) mat = new Material { color = mat.color, user = this }; return mat; } }
 	}

@@ -22,12 +22,9 @@ namespace UnityEngine {
 	public class GUIContent {
 		public string text = "";
 		public string tooltip = "";
-		public Texture image;
 
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-		public GUIContent(Texture image) { this.image = image; }
 	}
 
 	public static class GUI {
@@ -76,8 +73,7 @@ namespace UnityEngine {
 
 		static Rect Add(string kind, Rect r, GUIContent c) {
 			Rect s = ToScreen(r);
-			string text = c.text != "" || c.image == null ? c.text : c.image.name;
-			frameControls.Add(new GUIRecord { kind = kind, text = text, rect = s, alpha = color.a });
+			frameControls.Add(new GUIRecord { kind = kind, text = c.text, rect = s, alpha = color.a });
 			if(!string.IsNullOrEmpty(c.tooltip) && Under(s)) tooltip = c.tooltip;
 			return s;
 		}
@@ -88,23 +84,16 @@ namespace UnityEngine {
 			return true;
 		}
 
-		public static void Label(Rect position, string text) { Label(position, new GUIContent(text), skin.label); }
 		public static void Label(Rect position, string text, GUIStyle style) { Label(position, new GUIContent(text), style); }
-		public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { Add("Label", position, content); }
 
-		public static void Box(Rect position, string text) { Box(position, new GUIContent(text), skin.box); }
 		public static void Box(Rect position, string text, GUIStyle style) { Box(position, new GUIContent(text), style); }
 		public static void Box(Rect position, GUIContent content, GUIStyle style) { Add("Box", position, content); }
 
-		public static bool Button(Rect position, string text) { return Button(position, new GUIContent(text), skin.button); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text), style); }
 		public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Hit(Add("Button", position, content)); }
 
-		public static string TextField(Rect position, string text) { return Field(position, text, -1); }
-		public static string TextField(Rect position, string text, int maxLength) { return Field(position, text, maxLength); }
-		public static string TextField(Rect position, string text, GUIStyle style) { return Field(position, text, -1); }
 		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Field(position, text, maxLength); }
 
 		// A click on the field focuses it; the focused field takes the frame's typed text ('\b' erases).
@@ -122,13 +111,10 @@ namespace UnityEngine {
 		}
 
 		public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true, 0f); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true, 0f); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { DrawTexture(position, image, scaleMode, alphaBlend, 0f); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) {
 			frameControls.Add(new GUIRecord { kind = "DrawTexture", text = image == null ? "" : image.name, rect = ToScreen(position), alpha = color.a });
 		}
 
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return BeginScrollView(position, scrollPosition, viewRect, false, false); }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) {
 			clips.Add(ToScreen(position));
 			Vector2 o = offsets.Count > 0 ? offsets[offsets.Count - 1] : Vector2.zero;

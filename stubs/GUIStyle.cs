@@ -1,7 +1,6 @@
 // Stand-in for the game engine (UnityEngine): GUI styles, skin, textures and fonts.
 namespace UnityEngine {
 	public class Texture : Object {
-		public Texture() { }
 		public Texture(string name) { this.name = name; }
 	}
 
@@ -10,7 +9,6 @@ namespace UnityEngine {
 	}
 
 	public class Font : Object {
-		public Font() { }
 		public Font(string name) { this.name = name; }
 	}
 

@@ -10,7 +10,6 @@ namespace UnityEngine {
 		internal List<Component> components = new List<Component>();
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			EngineHost.objects.Add(this);
@@ -24,7 +23,6 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public GameObject gameObject => this;
 		public bool activeInHierarchy => isActive && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value) {
 			isActive = value;
@@ -42,16 +40,6 @@ namespace UnityEngine {
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
-			var l = new List<T>();
-			Collect(transform, includeInactive, l);
-			return l.ToArray();
-		}
-		static void Collect<T>(Transform t, bool all, List<T> l) {
-			if (!all && !t.gameObject.isActive) return;
-			l.AddRange(t.gameObject.components.OfType<T>());
-			foreach (Transform c in t.children) Collect(c, all, l);
-		}
 
 		public Animation animation => GetComponent<Animation>();
 		public Renderer renderer => GetComponent<Renderer>();
@@ -59,7 +47,6 @@ namespace UnityEngine {
 		public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public NetworkView networkView => GetComponent<NetworkView>();
-		public Camera camera => GetComponent<Camera>();
 
 		public static GameObject FindGameObjectWithTag(string tag) => EngineHost.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 	}

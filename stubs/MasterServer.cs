@@ -50,7 +50,7 @@ namespace UnityEngine {
 
 		internal static List<HostData> ReadEntries(string type) {
 			List<HostData> found = null;
-			Change(list => found = list.FindAll(h => type == null || h.gameType == type));
+			Change(list => found = list.FindAll(h => h.gameType == type));
 			return found;
 		}
 

@@ -3,7 +3,7 @@ using System;
 using System.Reflection;
 
 namespace UnityEngine {
-	public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
+	public enum RPCMode { Server = 0, Others = 1, All = 2 }
 
 	[AttributeUsage(AttributeTargets.Method)]
 	public class RPCAttribute : Attribute { }
@@ -14,7 +14,7 @@ namespace UnityEngine {
 	public class NetworkView : Behaviour {
 		// Calls the [RPC] method `name` on this object's behaviours where the mode reaches this peer.
 		public void RPC(string name, RPCMode mode, params object[] args) {
-			if(mode == RPCMode.Others || mode == RPCMode.OthersBuffered || mode == RPCMode.Server && !Network.isServer)
+			if(mode == RPCMode.Others || mode == RPCMode.Server && !Network.isServer)
 				return;
 			foreach(MonoBehaviour b in gameObject.GetComponents<MonoBehaviour>())
 				for(Type t = b.GetType(); t != null; t = t.BaseType) {

@@ -28,13 +28,12 @@ namespace UnityEngine {
 	}
 
 	public struct ContactPoint {
-		public Vector3 point, normal;
-			}
+		public Vector3 normal;
+	}
 
 	public class Collision {
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
-		public Collider collider;
 	}
 
 	public static class Physics {
@@ -59,9 +58,8 @@ namespace UnityEngine {
 						Send(a, m, b); Send(b, m, a);
 					} else if (!was) {
 						Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
-						Vector3 p = (a.transform.TransformPoint(a.center) + b.transform.TransformPoint(b.center)) / 2;
-						Send(a, "OnCollisionEnter", Hit(b, vb - va, n, p));
-						Send(b, "OnCollisionEnter", Hit(a, va - vb, Vector3.zero - n, p));
+						Send(a, "OnCollisionEnter", Hit(vb - va, n));
+						Send(b, "OnCollisionEnter", Hit(va - vb, Vector3.zero - n));
 					}
 				}
 			foreach (var p in touching.Values)
@@ -73,9 +71,8 @@ namespace UnityEngine {
 
 		static bool Active(Collider c) => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
 
-		static Collision Hit(Collider other, Vector3 rel, Vector3 normal, Vector3 point) => new Collision {
-			relativeVelocity = rel, collider = other,
-			contacts = new[] { new ContactPoint { point = point, normal = normal } } };
+		static Collision Hit(Vector3 rel, Vector3 normal) => new Collision {
+			relativeVelocity = rel, contacts = new[] { new ContactPoint { normal = normal } } };
 
 		/// <summary>True when the boxes overlap; n is the unit normal of least overlap, pointing from b to a.</summary>
 		static bool Overlap(BoxCollider a, BoxCollider b, out Vector3 n) {

@@ -77,7 +77,6 @@ namespace UnityEngine {
 			Vector3 u = new Vector3(q.x, q.y, q.z), t = Vector3.Cross(u, v) * 2;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
 	}
 
 	public struct Matrix4x4 {

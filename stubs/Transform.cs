@@ -33,16 +33,13 @@ namespace UnityEngine {
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * p;
 		public void LookAt(Transform target) => LookAt(target.position);
 		public void LookAt(Vector3 target) => rotation = Quaternion.LookRotation(target - position);
 		/// <summary>Turns by Euler angles about this transform's own axes.</summary>
 		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
-		public void Rotate(Vector3 euler) => Rotate(euler.x, euler.y, euler.z);
 		/// <summary>Moves along this transform's own axes.</summary>
 		public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
-		public void Translate(Vector3 v) => Translate(v.x, v.y, v.z);
 	}
 }

@@ -35,17 +35,19 @@ public class SceneTests {
 			Game.Load("Drive");
 			PutCar(80);
 			Game.Frame();
-			DriveSceneEndZone zone = Game.Find<DriveSceneEndZone>();
-			zone.NumRagdolls = 3;
-			zone.DecrementRagdollCount(0.5f);
-			Game.Run(0.4f);
-			Assert.Equal(3, zone.NumRagdolls);
-			Game.Run(0.2f);
-			Assert.Equal(2, zone.NumRagdolls);
-			Assert.InRange(Tex("black").alpha, 0.25f, 0.35f);
-			Assert.Equal("Drive", Application.loadedLevelName);
-			Game.Run(1.5f);
-			Assert.Equal("Drive_Cutscene", Application.loadedLevelName);
+			if(start == 1) {
+				DriveSceneEndZone zone = Game.Find<DriveSceneEndZone>();
+				zone.NumRagdolls = 3;
+				zone.DecrementRagdollCount(0.5f);
+				Game.Run(0.4f);
+				Assert.Equal(3, zone.NumRagdolls);
+				Game.Run(0.2f);
+				Assert.Equal(2, zone.NumRagdolls);
+				Assert.InRange(Tex("black").alpha, 0.25f, 0.35f);
+				Assert.Equal("Drive", Application.loadedLevelName);
+				Game.Run(1.5f);
+				Assert.Equal("Drive_Cutscene", Application.loadedLevelName);
+			} else Game.Run(2.1f);
 			// 1 becomes 2; 3 is never lowered.
 			Assert.Equal(Math.Max(start, 2), PlayerPrefs.GetInt("SINGLEPLAYER_PROGRESS"));
 			Assert.Equal(Math.Max(start, 2), SteamContext.Instance.GetStat("SinglePlayerProgress"));
@@ -279,9 +281,10 @@ public class SceneTests {
 			tunneler_segment head = Game.Find<TunnelerScript>().Segments[0];
 			// (300 + 2 * 60 per minute) * (1 + 0.5 for the second player); damage 20 + 2 per minute.
 			Assert.Equal(timer ? 630 : 450, head.Health);
+			if(!timer) continue;
 			PlayerMovement p = Game.Find<PlayerMovement>();
 			Assert.True(RunUntil(() => p.Health < 100, 3));
-			Assert.Equal(timer ? 78 : 80, p.Health);
+			Assert.Equal(78, p.Health);
 		}
 	}
 

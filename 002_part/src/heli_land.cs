@@ -12,9 +12,4 @@ public class heli_land : MonoBehaviour
 	{
 		hit = true;
 	}
-
-	public virtual void OnTriggerEnter()
-	{
-		hit = true;
-	}
 }
