@@ -9,15 +9,14 @@ public static class cInput {
 	public static void SetKey(string name, params KeyCode[] k) { keys[name] = k; }
 	public static void SetAxis(string name, string negativeName, string positiveName) { axes[name] = new[] { negativeName, positiveName }; }
 
-	public static bool GetButtonDown(string name) {
-		if(!keys.ContainsKey(name)) return false;
-		foreach(KeyCode k in keys[name]) if(Input.GetKeyDown(k)) return true;
-		return false;
-	}
+	public static bool GetButtonDown(string name) { return Any(name, Input.GetKeyDown); }
 
-	static bool Held(string name) {
+	static bool Held(string name) { return Any(name, Input.GetKey); }
+
+	// One of the button's keys passes the test (a button not yet defined: none).
+	static bool Any(string name, System.Func<KeyCode, bool> test) {
 		if(!keys.ContainsKey(name)) return false;
-		foreach(KeyCode k in keys[name]) if(Input.GetKey(k)) return true;
+		foreach(KeyCode k in keys[name]) if(test(k)) return true;
 		return false;
 	}
 
