@@ -19,6 +19,14 @@ namespace UnityEngine {
 		}
 	}
 
+	public enum EventType { Repaint }
+
+	// The GUI event being handled: the one OnGUI pass of a frame is its repaint.
+	public class Event {
+		public static Event current = new Event();
+		public EventType type { get { return EventType.Repaint; } }
+	}
+
 	public class GUIContent {
 		public string text = "";
 		public string tooltip = "";

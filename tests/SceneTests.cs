@@ -265,6 +265,18 @@ public class SceneTests {
 		Assert.True(head.transform.position.y < y - 1);
 		Game.Run(2.6f);
 		Assert.True(s.All(g => g.gameObject == null));
+
+		// A custom scene whose ground is at 10: each surfacing starts 1 above that ground.
+		Game.Fresh();
+		PlayerPrefs.SetInt("SINGLEPLAYER", 1);
+		Game.Load("Arena");
+		Transform worm = Game.Find<TunnelerScript>().transform;
+		worm.position = new Vector3(0, 10, 30);
+		foreach(tunneler_segment g in Game.Find<TunnelerScript>().Segments) g.isCustomScene = true;
+		Game.Frame();
+		Assert.Equal(10.1f, worm.position.y, 3);
+		Assert.True(RunUntil(() => Math.Abs(worm.position.y - 10.1f) > 0.01f, 5));
+		Assert.Equal(11, worm.position.y, 3);
 	}
 
 	[Fact]

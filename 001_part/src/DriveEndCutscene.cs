@@ -33,8 +33,8 @@ public class DriveEndCutscene : MonoBehaviour {
 	/// </summary>
 	private float ShowTextTimer; 
 	/// <summary>
-	/// One flag per beat so each voice clip starts once, although OnGUI runs several times per
-	/// frame. Only indices 0 to 11 are used.
+	/// One flag per beat so each voice clip starts once, although a beat lasts many frames. Only
+	/// indices 0 to 11 are used.
 	/// </summary>
 	private bool[] PlayOnceArray; 
 	/// <summary>
@@ -178,7 +178,7 @@ public class DriveEndCutscene : MonoBehaviour {
 				Sidekick.transform.rotation = Quaternion.Slerp(Sidekick.transform.rotation, 
 			                                               Quaternion.LookRotation(walkTo), 
 			                                               2 * Time.deltaTime); 
-				SidekickTorso.transform.rotation = Quaternion.Slerp(MainChar.transform.rotation, 
+				SidekickTorso.transform.rotation = Quaternion.Slerp(Sidekick.transform.rotation, 
 						Quaternion.LookRotation(lookTo), 
 						2 * Time.deltaTime); 
 
@@ -195,6 +195,9 @@ public class DriveEndCutscene : MonoBehaviour {
 	}
 	
 	void OnGUI() {
+		// OnGUI also runs for layout and input events; the camera steps and the drawing happen once a
+		// frame, on repaint.
+		if(Event.current.type != EventType.Repaint) return;
 		GUIStyle subtitleGuiStyle = new GUIStyle(GUI.skin.label);
 
 

@@ -98,8 +98,8 @@ public class DriveSceneFallout : MonoBehaviour {
 			bool ugp = PlayerPrefs.GetInt("USINGGAMEPAD") == 1;
 			
 			
-			// Pauses the game while the screen shows; both exits set it back to 1 before loading,
-			// because timeScale outlives the scene.
+			// Pauses the game while the screen shows; both exits close the screen and set it back to 1
+			// before loading, because timeScale outlives the scene.
 			Time.timeScale = 0;
 			
 			bool restart = false;
@@ -130,6 +130,7 @@ public class DriveSceneFallout : MonoBehaviour {
 			if(restart)
 			{
 				
+				isMyGameover = false;
 				Time.timeScale = 1;
 				// Marks leaving before the disconnect, then reloads the current level to retry.
 				PlayerSpawnScript.isLeavingGame = true;
@@ -140,6 +141,7 @@ public class DriveSceneFallout : MonoBehaviour {
 			else if (quit)
 			{
 				
+				isMyGameover = false;
 				Time.timeScale = 1;
 				PlayerSpawnScript.isLeavingGame = true;
 				Network.Disconnect();

@@ -317,7 +317,7 @@ public class tunneler_segment : ZombieBase_NoPathing
 					if(isCustomScene)
 					{
 						//Stick to a small radius for custom scenes, otherwise it may go over holes and shit.
-						tempPos = customStartPos + new Vector3(Random.Range(-customSceneRandRange, customSceneRandRange), zeroY + 1.0f, Random.Range(-customSceneRandRange, customSceneRandRange));
+						tempPos = customStartPos + new Vector3(Random.Range(-customSceneRandRange, customSceneRandRange), 1.0f, Random.Range(-customSceneRandRange, customSceneRandRange));
 						if(bLeapingTowards)
 						{
 							// Range(0,100) on both axes gives only non-negative X and Z, so the
