@@ -1035,9 +1035,9 @@ public class MenuScript : MonoBehaviour {
 							
 							string ipStr = string.Empty;
 							for(int f = 0; f < hostData[j].ip.Length; ++f)
-								ipStr = hostData[j].ip[f] + " ";
+								ipStr += hostData[j].ip[f] + " ";
 							if(pingList[j] == null)
-								pingList[j] = new Ping(ipStr);
+								pingList[j] = new Ping(ipStr.Trim());
 						}
 						
 						KeyValuePair<HostData, Ping>[]j2DArr = new KeyValuePair<HostData, Ping>[hostData.Length];
@@ -1081,7 +1081,7 @@ public class MenuScript : MonoBehaviour {
 
 						operatingHeight = 0;
 						for(int i = 0; i < searchFilterResultsHostData.Count; ++i) {
-							if(hostData[i] == null)
+							if(searchFilterResultsHostData[i] == null)
 								continue;
 							
 							Rect masterRect = new Rect(0, operatingHeight, 800, 45);
@@ -1104,7 +1104,7 @@ public class MenuScript : MonoBehaviour {
 								GUI.DrawTexture(masterRect, selBg);
 							
 							GUI.Label(littleRect1, "  " + searchFilterResultsHostData[i].gameName, lbModHeaderStyle);
-							GUI.Label(littleRect2, "  " + searchFilterResultsHostData[i].comment, lbModHeaderStyle);
+							GUI.Label(littleRect2, "  " + searchFilterResultsHostData[i].comment.Split("|"[0])[0], lbModHeaderStyle);
 							GUI.Label(littleRect3, "  " + string.Format("{0}/{1}", searchFilterResultsHostData[i].connectedPlayers, searchFilterResultsHostData[i].playerLimit), lbModHeaderStyle);
 							GUI.Label(littleRect4, "  " + ((!searchFilterResultsHostData[i].passwordProtected) ? "No" : "Yes"), lbModHeaderStyle);
 							GUI.Label(littleRect5, "  " + ((!searchFilterResultsPingList[i].isDone) ? "-" : string.Format("{0}", searchFilterResultsPingList[i].time)), lbModHeaderStyle);
@@ -1119,9 +1119,9 @@ public class MenuScript : MonoBehaviour {
 								PlayerPrefs.SetInt("PLAYERLIMIT", searchFilterResultsHostData[i].playerLimit);
 								string ipString = string.Empty;
 								for(int j = 0; j < searchFilterResultsHostData[i].ip.Length; ++j) {
-									ipString = searchFilterResultsHostData[i].ip[j] + " ";
+									ipString += searchFilterResultsHostData[i].ip[j] + " ";
 								}
-								PlayerPrefs.SetString("IP", ipString);
+								PlayerPrefs.SetString("IP", ipString.Trim());
 								PlayerPrefs.SetInt("PORT", searchFilterResultsHostData[i].port);
 								PlayerPrefs.SetInt("HASPASSWORD", searchFilterResultsHostData[i].passwordProtected ? 1 : 0);
 								PlayerPrefs.SetString("COMMENT", searchFilterResultsHostData[i].comment.Split("|"[0])[0]);
@@ -1194,8 +1194,7 @@ public class MenuScript : MonoBehaviour {
 		hd.connectedPlayers = PlayerPrefs.GetInt("NUMPLAYERS");
 		hd.playerLimit = PlayerPrefs.GetInt("PLAYERLIMIT");
 		ipString = PlayerPrefs.GetString("IP");
-		hd.ip = new string[1];
-		hd.ip[0] = ipString;
+		hd.ip = ipString.Split(" "[0]);
 		hd.port = PlayerPrefs.GetInt("PORT");
 		hd.passwordProtected = PlayerPrefs.GetInt("HASPASSWORD") == 1;
 		hd.comment = PlayerPrefs.GetString("COMMENT");

@@ -28,7 +28,8 @@ public class volumeMuzzleFlash : MonoBehaviour {
 		if(!(flashTimer < timeBetweenFlashes)) {
 			var mesh = GetComponent<MeshFilter>().mesh;
 			var uv = mesh.uv;
-			float r = 0f;
+			// Moves u by a random number of the randomizeTiles.x columns.
+			float r = UnityEngine.Random.Range(0, (int)randomizeTiles.x) / randomizeTiles.x;
 			// Each step moves v by 1/randomizeTiles.y, e.g. 0.25 for y = 4; y must not be zero.
 			float randomizeTiles1 = 1f / randomizeTiles.y;
 			altDir = !altDir;
