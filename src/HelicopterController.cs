@@ -42,23 +42,23 @@ public class HelicopterController : MonoBehaviour
 	public virtual void FixedUpdate()
 	{
 		// Mouse offset from screen centre, scaled to -1..1: width 800, x 600 gives 0.5.
-		this.mousex = (Input.mousePosition.x - (float)(Screen.width / 2)) / (float)(Screen.width / 2);
+		this.mousex = (Input.mousePosition.x - Screen.width / 2) / (Screen.width / 2);
 		this.mousex = Mathf.Clamp(this.mousex, -1f, 1f);
-		this.mousey = (Input.mousePosition.y - (float)(Screen.height / 2)) / (float)(Screen.height / 2);
+		this.mousey = (Input.mousePosition.y - Screen.height / 2) / (Screen.height / 2);
 		this.mousey = Mathf.Clamp(this.mousey, -1f, 1f);
 		// Eases toward mousex by 10% per step, then turns that many degrees.
 		this.rot = this.rot * 0.9f + this.mousex * 0.1f;
 		this.transform.Rotate(0f, this.rot, 0f);
 		this.forw = this.forw * 0.998f + this.mousey * 0.002f;
 		this.transform.Translate(0f, 0f, this.forw * (this.topSpeed * 0.05f));
-		float num = Input.GetAxis("Horizontal") * 0.4f;
-		this.side = this.side * 0.995f + num * 0.005f;
+		float sideInput = Input.GetAxis("Horizontal") * 0.4f;
+		this.side = this.side * 0.995f + sideInput * 0.005f;
 		this.transform.Translate(this.side, 0f, 0f);
-		float axis = Input.GetAxis("Vertical");
-		float num2 = 0f;
-		if (axis > 0f)
+		float vertical = Input.GetAxis("Vertical");
+		float climb = 0f;
+		if (vertical > 0f)
 		{
-			num2 = 0.5f * Input.GetAxis("Vertical");
+			climb = 0.5f * Input.GetAxis("Vertical");
 			// Climbing clears the ground flag and makes the body kinematic again.
 			RuntimeServices.SetProperty(this.heliModel.GetComponent("heli_land"), "hit", false);
 			this.rigidbody.isKinematic = true;
@@ -75,12 +75,12 @@ public class HelicopterController : MonoBehaviour
 			}
 			else
 			{
-				num2 = ((!((double)axis < 0.0)) ? 0f : (0.5f * axis));
+				climb = vertical < 0f ? 0.5f * vertical : 0f;
 			}
 		}
 		// Vertical rate scales by (1 + forw), so full forward doubles climb or descent and full
 		// reverse cancels it.
-		this.alti = this.alti * 0.995f + (num2 + this.forw * num2) * 0.005f;
+		this.alti = this.alti * 0.995f + (climb + this.forw * climb) * 0.005f;
 		this.transform.Translate(0f, this.alti, 0f);
 	}
 

@@ -31,40 +31,26 @@ public class PulsateAlpha : MonoBehaviour
         // same step.
         if (goDown)
         {
-            float r = this.renderer.material.color.r - (fadeLerpConstant * Time.deltaTime);
             // Color is a struct, so it is copied, changed and written back to the material.
             Color color = this.renderer.material.color;
-            color.r = r;
+            color.r -= fadeLerpConstant * Time.deltaTime;
+            color.g -= fadeLerpConstant * Time.deltaTime;
+            color.b -= fadeLerpConstant * Time.deltaTime;
             this.renderer.material.color = color;
-            float g = this.renderer.material.color.g - (fadeLerpConstant * Time.deltaTime);
-            Color color2 = this.renderer.material.color;
-            color2.g = g;
-            this.renderer.material.color = color2;
-            float b = this.renderer.material.color.b - (fadeLerpConstant * Time.deltaTime);
-            Color color3 = this.renderer.material.color;
-            color3.b = b;
-            this.renderer.material.color = color3;
             // The turn happens once red has passed below 0 or above 1 by up to one step.
-            if (!(this.renderer.material.color.r >= 0f))
+            if (this.renderer.material.color.r < 0f)
             {
                 goDown = false;
             }
         }
         else
         {
-            float r2 = this.renderer.material.color.r + (fadeLerpConstant * Time.deltaTime);
-            Color color4 = this.renderer.material.color;
-            color4.r = r2;
-            this.renderer.material.color = color4;
-            float g2 = this.renderer.material.color.g + (fadeLerpConstant * Time.deltaTime);
-            Color color5 = this.renderer.material.color;
-            color5.g = g2;
-            this.renderer.material.color = color5;
-            float b2 = this.renderer.material.color.b + (fadeLerpConstant * Time.deltaTime);
-            Color color6 = this.renderer.material.color;
-            color6.b = b2;
-            this.renderer.material.color = color6;
-            if (!(this.renderer.material.color.r <= 1f))
+            Color color = this.renderer.material.color;
+            color.r += fadeLerpConstant * Time.deltaTime;
+            color.g += fadeLerpConstant * Time.deltaTime;
+            color.b += fadeLerpConstant * Time.deltaTime;
+            this.renderer.material.color = color;
+            if (this.renderer.material.color.r > 1f)
             {
                 goDown = true;
             }

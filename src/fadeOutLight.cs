@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -28,7 +27,7 @@ public class fadeOutLight : MonoBehaviour
 		while (this.afterlightstartRange >= 1)
 		{
 			this.afterlightstartRange--;
-			this.light.range = (float)this.afterlightstartRange;
+			this.light.range = this.afterlightstartRange;
 			yield return new WaitForSeconds(this.fadeRate);
 		}
 		UnityEngine.Object.Destroy(this.gameObject, 0.1f);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
@@ -63,7 +62,7 @@ public class lightningStrike : MonoBehaviour
 		GameObject lighty = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithsparks, position, Quaternion.identity);
 		// The two branches differ only in the closing clip: strike3 or strike1, each with even
 		// odds.
-		if (!(UnityEngine.Random.value >= 0.5f))
+		if (UnityEngine.Random.value < 0.5f)
 		{
 			soundseconddelaymr = 0f;
 			dist = Vector3.Distance(base.transform.position, lighty.transform.position);
@@ -92,59 +91,59 @@ public class lightningStrike : MonoBehaviour
 	/// </summary>
 	public virtual void lightningStrikeWithout()
 	{
-		if (!(UnityEngine.Random.value >= 0.5f))
+		if (UnityEngine.Random.value < 0.5f)
 		{
 			Vector3 position = new Vector3(UnityEngine.Random.Range(negativexvectorrandomizer, positivexvectorrandomizer), UnityEngine.Random.Range(negativeyvectorrandomizer, positiveyvectorrandomizer), UnityEngine.Random.Range(negativezvectorrandomizer, positivezvectorrandomizer));
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithoutsparks1, position, Quaternion.identity);
-			if (!(UnityEngine.Random.value >= 0.5f))
+			GameObject bolt = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithoutsparks1, position, Quaternion.identity);
+			if (UnityEngine.Random.value < 0.5f)
 			{
 				soundseconddelaymr = 0f;
-				dist = Vector3.Distance(base.transform.position, gameObject.transform.position);
+				dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 				soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 				AudioSource.PlayClipAtPoint(lightningStrike1, base.transform.position);
 			}
 			else
 			{
 				soundseconddelaymr = 0f;
-				dist = Vector3.Distance(base.transform.position, gameObject.transform.position);
+				dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 				soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 				AudioSource.PlayClipAtPoint(lightningStrike2, base.transform.position);
 			}
 		}
-		else if (!(UnityEngine.Random.value >= 0.5f))
+		else if (UnityEngine.Random.value < 0.5f)
 		{
-			Vector3 position2 = new Vector3(UnityEngine.Random.Range(negativexvectorrandomizer, positivexvectorrandomizer), UnityEngine.Random.Range(negativeyvectorrandomizer, positiveyvectorrandomizer), UnityEngine.Random.Range(negativezvectorrandomizer, positivezvectorrandomizer));
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithoutsparks2, position2, Quaternion.identity);
-			if (!(UnityEngine.Random.value >= 0.5f))
+			Vector3 position = new Vector3(UnityEngine.Random.Range(negativexvectorrandomizer, positivexvectorrandomizer), UnityEngine.Random.Range(negativeyvectorrandomizer, positiveyvectorrandomizer), UnityEngine.Random.Range(negativezvectorrandomizer, positivezvectorrandomizer));
+			GameObject bolt = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithoutsparks2, position, Quaternion.identity);
+			if (UnityEngine.Random.value < 0.5f)
 			{
 				soundseconddelaymr = 0f;
-				dist = Vector3.Distance(base.transform.position, gameObject2.transform.position);
+				dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 				soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 				AudioSource.PlayClipAtPoint(lightningStrike3, base.transform.position);
 			}
 			else
 			{
 				soundseconddelaymr = 0f;
-				dist = Vector3.Distance(base.transform.position, gameObject2.transform.position);
+				dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 				soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 				AudioSource.PlayClipAtPoint(lightningStrike2, base.transform.position);
 			}
 		}
 		else
 		{
-			Vector3 position3 = new Vector3(UnityEngine.Random.Range(negativexvectorrandomizer, positivexvectorrandomizer), UnityEngine.Random.Range(negativeyvectorrandomizer, positiveyvectorrandomizer), UnityEngine.Random.Range(negativezvectorrandomizer, positivezvectorrandomizer));
-			GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithoutsparks3, position3, Quaternion.identity);
-			if (!(UnityEngine.Random.value >= 0.5f))
+			Vector3 position = new Vector3(UnityEngine.Random.Range(negativexvectorrandomizer, positivexvectorrandomizer), UnityEngine.Random.Range(negativeyvectorrandomizer, positiveyvectorrandomizer), UnityEngine.Random.Range(negativezvectorrandomizer, positivezvectorrandomizer));
+			GameObject bolt = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithoutsparks3, position, Quaternion.identity);
+			if (UnityEngine.Random.value < 0.5f)
 			{
 				soundseconddelaymr = 0f;
-				dist = Vector3.Distance(base.transform.position, gameObject3.transform.position);
+				dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 				soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 				AudioSource.PlayClipAtPoint(lightningStrike3, base.transform.position);
 			}
 			else
 			{
 				soundseconddelaymr = 0f;
-				dist = Vector3.Distance(base.transform.position, gameObject3.transform.position);
+				dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 				soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 				AudioSource.PlayClipAtPoint(lightningStrike2, base.transform.position);
 			}
@@ -155,7 +154,7 @@ public class lightningStrike : MonoBehaviour
 	{
 		// This runs once per physics step, so the strike rate depends on the fixed timestep. At 50
 		// steps per second, 0.002 averages one strike every 10 s.
-		if (!(UnityEngine.Random.value >= strikeFrequency))
+		if (UnityEngine.Random.value < strikeFrequency)
 		{
 			// hitRatio is the share of strikes that get sparks and delayed thunder; 0.1 means
 			// about one in ten.

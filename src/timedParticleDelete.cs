@@ -1,21 +1,18 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
-#pragma warning disable 109
-
 public class timedParticleDelete : MonoBehaviour {
 	public virtual void Start() {
 	}
 
 	public virtual void Update() {
 		// Timer advances in seconds; the object is destroyed on the first frame it passes Delay.
-		if(!(Timer <= Delay))
+		if(Timer > Delay)
 			Destroy(gameObject);
 		else
-			Timer = Timer + 1f * Time.deltaTime;
-		if(!(Timer2 <= EmitStop)) {
+			Timer += Time.deltaTime;
+		if(Timer2 > EmitStop) {
 			for(var a = 0; a < transform.childCount; a++) {
 				// Only children with a particle emitter are stopped.
 				if(transform.GetChild(a).particleEmitter)
@@ -23,7 +20,7 @@ public class timedParticleDelete : MonoBehaviour {
 			}
 		}
 		else
-			Timer2 = Timer2 + 1f * Time.deltaTime;
+			Timer2 += Time.deltaTime;
 	}
 
 	public virtual void Reset() {

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 
 [Serializable]
-#pragma warning disable 109
-
 public class volumeMuzzleFlash : MonoBehaviour {
 	public volumeMuzzleFlash() {
 		randomizeTiles = new Vector2(1f, 1f);
@@ -25,17 +23,17 @@ public class volumeMuzzleFlash : MonoBehaviour {
 	}
 
 	public virtual void Update() {
-		if(!(flashTimer < timeBetweenFlashes)) {
+		if(flashTimer >= timeBetweenFlashes) {
 			var mesh = GetComponent<MeshFilter>().mesh;
 			var uv = mesh.uv;
 			// Moves u by a random number of the randomizeTiles.x columns.
 			float r = UnityEngine.Random.Range(0, (int)randomizeTiles.x) / randomizeTiles.x;
 			// Each step moves v by 1/randomizeTiles.y, e.g. 0.25 for y = 4; y must not be zero.
-			float randomizeTiles1 = 1f / randomizeTiles.y;
+			float rowStep = 1f / randomizeTiles.y;
 			altDir = !altDir;
 			for(var i = 0; i < uv.Length; i++) {
 				uv[i].x = uv[i].x + r;
-				uv[i].y = uv[i].y + randomizeTiles1;
+				uv[i].y = uv[i].y + rowStep;
 			}
 			mesh.uv = uv;
 			flashTimer = 0f;

@@ -1,5 +1,4 @@
 // Stand-in for the game engine's (UnityEngine) legacy networking: the session of this process.
-using System.Collections.Generic;
 
 namespace UnityEngine {
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, TooManyConnectedPlayers = 18, AlreadyConnectedToAnotherServer = -1, InvalidPassword = 23 }
