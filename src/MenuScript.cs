@@ -196,7 +196,7 @@ public class MenuScript : MonoBehaviour {
 				} else {
 					curSelectedItem = incSelectedItem;
 					
-					bool indexTimedOut = (Time.time - lastIndexChange > 0.25f) ? true : false;
+					bool indexTimedOut = Time.time - lastIndexChange > 0.25f;
 					
 					reevaluateScrollPos = false;
 					if((cInput.GetAxisRaw("Vertical") > 0.35f ||
@@ -277,7 +277,7 @@ public class MenuScript : MonoBehaviour {
 		
 		Vector3 operatingPos = new Vector3(Screen.width/3, 0, 0);
 		
-		GUI.matrix = Matrix4x4.TRS(operatingPos, Quaternion.identity, new Vector3(Screen.height / (float)1080, Screen.height / (float)1080, 1f)); 
+		GUI.matrix = Matrix4x4.TRS(operatingPos, Quaternion.identity, new Vector3(Screen.height / 1080f, Screen.height / 1080f, 1f)); 
 		
 		if(PlayerPrefs.GetString("CONNERR") != "None") {
 			curMaxItem = 0;
@@ -566,61 +566,61 @@ public class MenuScript : MonoBehaviour {
 				
 				lblStyle.fontSize -= 5;
 				
-				GUIContent []guss = new GUIContent[mapThumbs.Length];
+				GUIContent []mapChoices = new GUIContent[mapThumbs.Length];
 				for(int i = 0; i < mapThumbs.Length; ++i) {
-					guss[i] = new GUIContent(mapSceneNames[i]);
+					mapChoices[i] = new GUIContent(mapSceneNames[i]);
 				}
 				
 				if(curSelectedItem == 0 && curLbParamIndex == 0) {
 					GUI.DrawTexture(new Rect(-sizeWidth / 2f + 5, modifyOpHeight1 - 6, 75, 50), selBg);
 					if(listNavSelect == 1)
-						tmpMapSelListEntry = (tmpMapSelListEntry + 1) % guss.Length;
+						tmpMapSelListEntry = (tmpMapSelListEntry + 1) % mapChoices.Length;
 					else if(listNavSelect == -1)
-						tmpMapSelListEntry = (guss.Length + tmpMapSelListEntry - 1) % guss.Length;
+						tmpMapSelListEntry = (mapChoices.Length + tmpMapSelListEntry - 1) % mapChoices.Length;
 					if(listNavSelect != 0)
 						RefreshLeaderboards();
 				}
 				
 				GUI.Button(new Rect(-sizeWidth / 2f + 5, modifyOpHeight1, 75, 35), new GUIContent(" Map: ", "LB0"), lblStyle);
-				Popup.List(new Rect(-sizeWidth / 2f + 5 + 75, modifyOpHeight1, 150, 35), ref showListMapSel, ref tmpMapSelListEntry, guss[tmpMapSelListEntry], guss, customStyle, delegate() {
+				Popup.List(new Rect(-sizeWidth / 2f + 5 + 75, modifyOpHeight1, 150, 35), ref showListMapSel, ref tmpMapSelListEntry, mapChoices[tmpMapSelListEntry], mapChoices, customStyle, delegate() {
 					RefreshLeaderboards();
 				});
 				
-				GUIContent []guss2 = new GUIContent[4];
-				guss2[0] = new GUIContent("1");
-				guss2[1] = new GUIContent("2");
-				guss2[2] = new GUIContent("3");
-				guss2[3] = new GUIContent("4");
+				GUIContent []playerChoices = new GUIContent[4];
+				playerChoices[0] = new GUIContent("1");
+				playerChoices[1] = new GUIContent("2");
+				playerChoices[2] = new GUIContent("3");
+				playerChoices[3] = new GUIContent("4");
 				
 				if(curSelectedItem == 0 && curLbParamIndex == 1) {
 					GUI.DrawTexture(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90, modifyOpHeight1 - 6, 250, 50), selBg);
 					if(listNavSelect == 1)
-						tmpNumSelListEntry = (tmpNumSelListEntry + 1) % guss2.Length;
+						tmpNumSelListEntry = (tmpNumSelListEntry + 1) % playerChoices.Length;
 					else if(listNavSelect == -1)
-						tmpNumSelListEntry = (guss2.Length + tmpNumSelListEntry - 1) % guss2.Length;
+						tmpNumSelListEntry = (playerChoices.Length + tmpNumSelListEntry - 1) % playerChoices.Length;
 					if(listNavSelect != 0)
 						RefreshLeaderboards();
 				}
 				GUI.Button(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90, modifyOpHeight1, 250, 35), new GUIContent("Number of Players: ", "LB1"), lblStyle);
-				Popup.List(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90 + 250, modifyOpHeight1, 75, 35), ref showListNumSel, ref tmpNumSelListEntry, guss2[tmpNumSelListEntry], guss2, customStyle, delegate() {
+				Popup.List(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90 + 250, modifyOpHeight1, 75, 35), ref showListNumSel, ref tmpNumSelListEntry, playerChoices[tmpNumSelListEntry], playerChoices, customStyle, delegate() {
 					RefreshLeaderboards();
 				});
 				
-				GUIContent []guss3 = new GUIContent[2];
-				guss3[0] = new GUIContent("My Rank");
-				guss3[1] = new GUIContent("Top 10");
+				GUIContent []displayChoices = new GUIContent[2];
+				displayChoices[0] = new GUIContent("My Rank");
+				displayChoices[1] = new GUIContent("Top 10");
 				
 				if(curSelectedItem == 0 && curLbParamIndex == 2) {
 					GUI.DrawTexture(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90 + 250 + 75 + 90, modifyOpHeight1 - 6, 125, 50), selBg);
 					if(listNavSelect == 1)
-						tmpDisplaySelListEntry = (tmpDisplaySelListEntry + 1) % guss3.Length;
+						tmpDisplaySelListEntry = (tmpDisplaySelListEntry + 1) % displayChoices.Length;
 					else if(listNavSelect == -1)
-						tmpDisplaySelListEntry = (guss3.Length + tmpDisplaySelListEntry - 1) % guss3.Length;
+						tmpDisplaySelListEntry = (displayChoices.Length + tmpDisplaySelListEntry - 1) % displayChoices.Length;
 					if(listNavSelect != 0)
 						RefreshLeaderboards();
 				}
 				GUI.Button(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90 + 250 + 75 + 90, modifyOpHeight1, 125, 35), new GUIContent("Display: ", "LB2"), lblStyle);
-				Popup.List(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90 + 250 + 75 + 90 + 125, modifyOpHeight1, 150, 35), ref showListDisplaySel, ref tmpDisplaySelListEntry, guss3[tmpDisplaySelListEntry], guss3, customStyle, delegate() {
+				Popup.List(new Rect(-sizeWidth / 2f + 5 + 75 + 150 + 90 + 250 + 75 + 90 + 125, modifyOpHeight1, 150, 35), ref showListDisplaySel, ref tmpDisplaySelListEntry, displayChoices[tmpDisplaySelListEntry], displayChoices, customStyle, delegate() {
 					RefreshLeaderboards();
 				});
 				
@@ -851,14 +851,14 @@ public class MenuScript : MonoBehaviour {
 				
 				lbModHeaderStyle.fontSize -= 5;
 				
-				GUIStyle lbModolHeaderStyle = new GUIStyle(boxStyle);
-				lbModolHeaderStyle.alignment = TextAnchor.MiddleLeft;
-				lbModolHeaderStyle.fontSize -= 5;
-				lbModolHeaderStyle.active = GUI.skin.button.active;
+				GUIStyle lbColumnHeaderStyle = new GUIStyle(boxStyle);
+				lbColumnHeaderStyle.alignment = TextAnchor.MiddleLeft;
+				lbColumnHeaderStyle.fontSize -= 5;
+				lbColumnHeaderStyle.active = GUI.skin.button.active;
 				
-				GUIStyle lbModolHeaderStyleActive = new GUIStyle(lbModolHeaderStyle);
-				lbModolHeaderStyleActive.normal = GUI.skin.button.normal;
-				lbModolHeaderStyleActive.hover = lbModolHeaderStyleActive.normal;
+				GUIStyle lbColumnHeaderStyleActive = new GUIStyle(lbColumnHeaderStyle);
+				lbColumnHeaderStyleActive.normal = GUI.skin.button.normal;
+				lbColumnHeaderStyleActive.hover = lbColumnHeaderStyleActive.normal;
 				
 				TextAnchor lastAnchor = textAreaStyle.alignment;
 				textAreaStyle.alignment = TextAnchor.MiddleLeft;
@@ -867,7 +867,7 @@ public class MenuScript : MonoBehaviour {
 				GUI.Label(new Rect(-360, operatingHeight - 5, 300, 50), "Server Connect Address:", lblBigStyle);
 				connectToIpString = GUI.TextField(new Rect(-45, operatingHeight, 320, 40), connectToIpString, 30, textAreaStyle);
 				
-				if(GUI.Button(new Rect(285, operatingHeight, 75, 40), "  Go", lbModolHeaderStyleActive)) {
+				if(GUI.Button(new Rect(285, operatingHeight, 75, 40), "  Go", lbColumnHeaderStyleActive)) {
 					bool stageIdIsValid = false;
 					
 					if(connectToIpString.Split("@"[0]).Length > 1) {
@@ -932,31 +932,31 @@ public class MenuScript : MonoBehaviour {
 				
 				GUI.Box(new Rect(-425, operatingHeight - 38, 850, 43), string.Empty, boxStyle);
 				
-				if(GUI.Button(new Rect(-425, operatingHeight - 38, 369, 43), new GUIContent("  Game Name", "gameName"), (curSelectedItem == 0 && browseSortSelectedItem == 0) ? lbModolHeaderStyleActive : lbModolHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 0) && Time.time - lastAction > actionDelayTime)) {
+				if(GUI.Button(new Rect(-425, operatingHeight - 38, 369, 43), new GUIContent("  Game Name", "gameName"), (curSelectedItem == 0 && browseSortSelectedItem == 0) ? lbColumnHeaderStyleActive : lbColumnHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 0) && Time.time - lastAction > actionDelayTime)) {
 					if(lastBrowseSortByColumn == 0)
 						sortByAscending = !sortByAscending;
 					browseSortByColumn = 0;
 					lastBrowseSortByColumn = 0;
 					lastAction = Time.time;
-				} else if(GUI.Button(new Rect(-56, operatingHeight - 38, 150, 43), new GUIContent("  Map", "map"), (curSelectedItem == 0 && browseSortSelectedItem == 1) ? lbModolHeaderStyleActive : lbModolHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 1) && Time.time - lastAction > actionDelayTime)) {
+				} else if(GUI.Button(new Rect(-56, operatingHeight - 38, 150, 43), new GUIContent("  Map", "map"), (curSelectedItem == 0 && browseSortSelectedItem == 1) ? lbColumnHeaderStyleActive : lbColumnHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 1) && Time.time - lastAction > actionDelayTime)) {
 					if(lastBrowseSortByColumn == 1)
 						sortByAscending = !sortByAscending;
 					browseSortByColumn = 1;
 					lastBrowseSortByColumn = 1;
 					lastAction = Time.time;
-				} else if(GUI.Button(new Rect(94, operatingHeight - 38, 97, 43), new GUIContent("  Players", "players"), (curSelectedItem == 0 && browseSortSelectedItem == 2) ? lbModolHeaderStyleActive : lbModolHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 2) && Time.time - lastAction > actionDelayTime)) {
+				} else if(GUI.Button(new Rect(94, operatingHeight - 38, 97, 43), new GUIContent("  Players", "players"), (curSelectedItem == 0 && browseSortSelectedItem == 2) ? lbColumnHeaderStyleActive : lbColumnHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 2) && Time.time - lastAction > actionDelayTime)) {
 					if(lastBrowseSortByColumn == 2)
 						sortByAscending = !sortByAscending;
 					browseSortByColumn = 2;
 					lastBrowseSortByColumn = 2;
 					lastAction = Time.time;
-				} else if(GUI.Button(new Rect(191, operatingHeight - 38, 124, 43), new GUIContent("  Password", "pass"), (curSelectedItem == 0 && browseSortSelectedItem == 3) ? lbModolHeaderStyleActive : lbModolHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 3) && Time.time - lastAction > actionDelayTime)) {
+				} else if(GUI.Button(new Rect(191, operatingHeight - 38, 124, 43), new GUIContent("  Password", "pass"), (curSelectedItem == 0 && browseSortSelectedItem == 3) ? lbColumnHeaderStyleActive : lbColumnHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 3) && Time.time - lastAction > actionDelayTime)) {
 					if(lastBrowseSortByColumn == 3)
 						sortByAscending = !sortByAscending;
 					browseSortByColumn = 3;
 					lastBrowseSortByColumn = 3;
 					lastAction = Time.time;
-				} else if(GUI.Button(new Rect(315, operatingHeight - 38, 110, 43), new GUIContent("  Ping", "ping"), (curSelectedItem == 0 && browseSortSelectedItem == 4) ? lbModolHeaderStyleActive : lbModolHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 4) && Time.time - lastAction > actionDelayTime)) {
+				} else if(GUI.Button(new Rect(315, operatingHeight - 38, 110, 43), new GUIContent("  Ping", "ping"), (curSelectedItem == 0 && browseSortSelectedItem == 4) ? lbColumnHeaderStyleActive : lbColumnHeaderStyle) || (cInput.GetButtonDown("Action") && (curSelectedItem == 0 && browseSortSelectedItem == 4) && Time.time - lastAction > actionDelayTime)) {
 					if(lastBrowseSortByColumn == 4)
 						sortByAscending = !sortByAscending;
 					browseSortByColumn = 4;
@@ -1040,15 +1040,15 @@ public class MenuScript : MonoBehaviour {
 								pingList[j] = new Ping(ipStr.Trim());
 						}
 						
-						KeyValuePair<HostData, Ping>[]j2DArr = new KeyValuePair<HostData, Ping>[hostData.Length];
+						KeyValuePair<HostData, Ping>[]hostPings = new KeyValuePair<HostData, Ping>[hostData.Length];
 						for(int x = 0; x < hostData.Length; ++x)
-							j2DArr[x] = new KeyValuePair<HostData, Ping>(hostData[x], pingList[x]);
+							hostPings[x] = new KeyValuePair<HostData, Ping>(hostData[x], pingList[x]);
 						
-						System.Array.Sort(j2DArr, Comparison);
+						System.Array.Sort(hostPings, Comparison);
 						
 						for(int x = 0; x < hostData.Length; ++x) {
-							hostData[x] = j2DArr[x].Key;
-							pingList[x] = j2DArr[x].Value;
+							hostData[x] = hostPings[x].Key;
+							pingList[x] = hostPings[x].Value;
 						}
 
 						List<HostData> searchFilterResultsHostData = new List<HostData>();
@@ -1270,9 +1270,9 @@ public class MenuScript : MonoBehaviour {
 		} else if(browseSortByColumn == 3) {
 			return x.Key.passwordProtected.CompareTo(y.Key.passwordProtected);
 		} else {
-			var xx = (!x.Value.isDone) ? 99999 : x.Value.time;
-			var yy = (!y.Value.isDone) ? 99999 : y.Value.time;
-			return xx.CompareTo(yy);
+			var xPing = (!x.Value.isDone) ? 99999 : x.Value.time;
+			var yPing = (!y.Value.isDone) ? 99999 : y.Value.time;
+			return xPing.CompareTo(yPing);
 		}
 	}
 	

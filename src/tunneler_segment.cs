@@ -150,7 +150,7 @@ public class tunneler_segment : ZombieBase_NoPathing
 
 					// Health scales linearly with extra players: with 4 players and
 					// healthToAddPerPlayer 0.5, Health becomes Health * 2.5.
-					Health = (int)((float)Health * (1.0f + ((float)(playerList.Length-1) * healthToAddPerPlayer))); 
+					Health = (int)(Health * (1.0f + (playerList.Length-1) * healthToAddPerPlayer)); 
 
 					//Camera Shake
 					for(int i=0; i < playerList.Length; i++)
