@@ -13,12 +13,12 @@ static class Scenes {
 		EngineHost.RegisterScene("Arena", Arena);
 	}
 
-	static Texture2D T(string n) { return new Texture2D(n); }
-	static Font F() { return new Font("display_font"); }
-	static AudioClip C(string n, float seconds = 2f) { return new AudioClip(n, seconds); }
-	static AudioClip[] Cs(string n, int count) {
+	static Texture2D Tex(string n) { return new Texture2D(n); }
+	static Font DisplayFont() { return new Font("display_font"); }
+	static AudioClip Clip(string n, float seconds = 2f) { return new AudioClip(n, seconds); }
+	static AudioClip[] Clips(string n, int count) {
 		AudioClip[] a = new AudioClip[count];
-		for(int i = 0; i < count; i++) a[i] = C(n + (i + 1));
+		for(int i = 0; i < count; i++) a[i] = Clip(n + (i + 1));
 		return a;
 	}
 
@@ -64,25 +64,25 @@ static class Scenes {
 	}
 
 	static void Watch(GameObject g, Func<GameObject, string> f) { g.AddComponent<View>().value = f; }
-	static float Q(float f, float step) { return (float)Math.Floor(f / step + 0.5f) * step + 0f; }
-	static string R(Vector3 v, float step) { return "(" + Q(v.x, step) + " " + Q(v.y, step) + " " + Q(v.z, step) + ")"; }
+	static float Round(float f, float step) { return (float)Math.Floor(f / step + 0.5f) * step + 0f; }
+	static string Rounded(Vector3 v, float step) { return "(" + Round(v.x, step) + " " + Round(v.y, step) + " " + Round(v.z, step) + ")"; }
 
 	static void Menu() {
 		MainCamera(0, 1, -10);
 		GameObject music = Go("Music");
 		music.tag = "Music";
-		Audio(music, C("menu_music", 120), true);
+		Audio(music, Clip("menu_music", 120), true);
 		MenuScript m = Go("Menu").AddComponent<MenuScript>();
-		m.logoTexture = T("logo");
+		m.logoTexture = Tex("logo");
 		m.menuFont = new Font("menu_font");
-		m.selBg = T("selection_bg");
-		m.whiteTexture = T("white");
+		m.selBg = Tex("selection_bg");
+		m.whiteTexture = Tex("white");
 		m.mapSceneNames = new[] { "Arena" };
-		m.mapThumbs = new Texture[] { T("arena_thumb") };
+		m.mapThumbs = new Texture[] { Tex("arena_thumb") };
 		m.mapDesc = new[] { "Hold out against the worm on the frozen lake." };
 		m.mapRecommendedPlayers = new[] { 2 };
 		m.campaignSceneNames = new[] { "Drive", "Drive_Cutscene", "Cabin" };
-		m.campaignThumbs = new Texture[] { T("drive_thumb"), T("cutscene_thumb"), T("cabin_thumb") };
+		m.campaignThumbs = new Texture[] { Tex("drive_thumb"), Tex("cutscene_thumb"), Tex("cabin_thumb") };
 		m.campaignSceneDisplayTitles = new[] { "The Drive", "Dead End", "The Cabin" };
 		Go("Leaderboard").AddComponent<LeaderboardInterface>().URL = "http://masterserver.example/leaderboard";
 	}
@@ -90,8 +90,8 @@ static class Scenes {
 	static void LoadingScreen() {
 		MainCamera(0, 0, 0);
 		LoadingScreenScript l = Go("LoadingScreen").AddComponent<LoadingScreenScript>();
-		l.LoadingScreenImages = new Texture[] { T("loading_1"), T("loading_2") };
-		l.DisplayFont = F();
+		l.LoadingScreenImages = new Texture[] { Tex("loading_1"), Tex("loading_2") };
+		l.DisplayFont = DisplayFont();
 	}
 
 	// The car drives along +Z (topSpeed 15): the sound zone at z 15..25, the wall at z 45, the end
@@ -103,24 +103,24 @@ static class Scenes {
 		car.AddComponent<Car>().topSpeed = 15;
 		car.AddComponent<CrashController>();
 		SoundController s = car.AddComponent<SoundController>();
-		s.crashClip = C("crash");
-		s.zoneSound = Audio(car, C("forest_wind", 10), true);
-		Watch(car, g => "at " + R(g.transform.position, 10) + (s.zoneSound.isPlaying ? ", zone sound " + Q(s.zoneSound.volume, 0.25f) : ""));
+		s.crashClip = Clip("crash");
+		s.zoneSound = Audio(car, Clip("forest_wind", 10), true);
+		Watch(car, g => "at " + Rounded(g.transform.position, 10) + (s.zoneSound.isPlaying ? ", zone sound " + Round(s.zoneSound.volume, 0.25f) : ""));
 
 		GameObject cam = MainCamera(0, 5, -10);
 		cam.AddComponent<SmoothFollow>().target = car.transform;
 		cam.AddComponent<GrayscaleEffect>().enabled = false;
-		Watch(cam, g => "at " + R(g.transform.position, 10) + " yaw " + Q(g.transform.eulerAngles.y, 5) + " pitch " + Q(g.transform.eulerAngles.x, 5) + (g.GetComponent<GrayscaleEffect>().enabled ? ", grayscale" : ""));
+		Watch(cam, g => "at " + Rounded(g.transform.position, 10) + " yaw " + Round(g.transform.eulerAngles.y, 5) + " pitch " + Round(g.transform.eulerAngles.x, 5) + (g.GetComponent<GrayscaleEffect>().enabled ? ", grayscale" : ""));
 
 		Box(Go("SoundZone", 0, 0, 20), 20, 10, 10, true).AddComponent<SoundToggler>();
 		Box(Go("Wall", 0, 0, 45), 20, 10, 1, false);
-		Box(Go("EndZone", 0, 0, 80), 40, 10, 10, true).AddComponent<DriveSceneEndZone>().Black = T("black");
+		Box(Go("EndZone", 0, 0, 80), 40, 10, 10, true).AddComponent<DriveSceneEndZone>().Black = Tex("black");
 		DriveSceneFallout fall = Box(Go("FallZone", 0, 0, -60), 40, 10, 10, true).AddComponent<DriveSceneFallout>();
-		fall.GameoverSFX = C("gameover");
-		fall.DisplayFont = F();
-		fall.BloodSplatterTexture = T("blood_splatter");
-		fall.AButton = T("a_button");
-		fall.BButton = T("b_button");
+		fall.GameoverSFX = Clip("gameover");
+		fall.DisplayFont = DisplayFont();
+		fall.BloodSplatterTexture = Tex("blood_splatter");
+		fall.AButton = Tex("a_button");
+		fall.BButton = Tex("b_button");
 		fall.FalloutReason = "You drove off the cliff";
 
 		GameObject snow = Go("Snow", 0, 20, 0);
@@ -130,7 +130,7 @@ static class Scenes {
 		ss.SnowStorm.AddComponent<ParticleEmitter>();
 		ss.SnowFog = Go("SnowFog", 0, 0, 0, snow.transform);
 		ss.SnowFog.AddComponent<ParticleEmitter>();
-		ss.BlizzardAudio = Audio(snow, C("blizzard_wind", 10), true);
+		ss.BlizzardAudio = Audio(snow, Clip("blizzard_wind", 10), true);
 		ss.TimeForBlizzard = 10;
 		ss.BlizzardDuration = 5;
 		Watch(snow, g => ss.SnowStorm.particleEmitter.emit ? "blizzard" : "light snow");
@@ -141,12 +141,12 @@ static class Scenes {
 		ls.lightningstrikewithoutsparks1 = Bolt("Bolt1");
 		ls.lightningstrikewithoutsparks2 = Bolt("Bolt2");
 		ls.lightningstrikewithoutsparks3 = Bolt("Bolt3");
-		ls.lightningStrike1 = C("thunder1");
-		ls.lightningStrike2 = C("thunder2");
-		ls.lightningStrike3 = C("thunder3");
-		ls.lightningHIT = C("lightning_hit");
+		ls.lightningStrike1 = Clip("thunder1");
+		ls.lightningStrike2 = Clip("thunder2");
+		ls.lightningStrike3 = Clip("thunder3");
+		ls.lightningHIT = Clip("lightning_hit");
 		ls.strikeFrequency = 0.005f;
-		Watch(sky, g => "bolts" + string.Join(",", Array.ConvertAll((Light[])Object.FindObjectsOfType(typeof(Light)), l => " " + l.name + " range " + Q(l.range, 10))));
+		Watch(sky, g => "bolts" + string.Join(",", Array.ConvertAll((Light[])Object.FindObjectsOfType(typeof(Light)), l => " " + l.name + " range " + Round(l.range, 10))));
 
 		// Flies by the mouse and the arrows; Down lowers it onto the pad 10 below.
 		GameObject heli = Go("Helicopter", 200, 10, 0);
@@ -155,7 +155,7 @@ static class Scenes {
 		heli_land land = model.AddComponent<heli_land>();
 		heli.AddComponent<HelicopterController>().heliModel = model;
 		Box(Go("Helipad", 200, -1, 0), 20, 2, 20, false);
-		Watch(heli, g => "at " + R(g.transform.position, 10) + (land.hit ? " landed" : " flying") + (g.rigidbody.isKinematic ? "" : ", physics"));
+		Watch(heli, g => "at " + Rounded(g.transform.position, 10) + (land.hit ? " landed" : " flying") + (g.rigidbody.isKinematic ? "" : ", physics"));
 	}
 
 	static GameObject Bolt(string n) {
@@ -173,23 +173,23 @@ static class Scenes {
 		GameObject g = Go(n, x, y, z, parent);
 		Animation a = g.AddComponent<Animation>();
 		foreach(string s in states) a.AddState(s);
-		if(parent == null) Watch(g, o => "at " + R(o.transform.position, 2));
+		if(parent == null) Watch(g, o => "at " + Rounded(o.transform.position, 2));
 		return g;
 	}
 
 	static void DriveCutscene() {
-		Watch(MainCamera(0, 2, -8), g => "at " + R(g.transform.position, 1) + " yaw " + Q(g.transform.eulerAngles.y, 5) + " pitch " + Q(g.transform.eulerAngles.x, 5));
+		Watch(MainCamera(0, 2, -8), g => "at " + Rounded(g.transform.position, 1) + " yaw " + Round(g.transform.eulerAngles.y, 5) + " pitch " + Round(g.transform.eulerAngles.x, 5));
 		GameObject d = Go("Cutscene", 0, 2, -8);
 		DriveEndCutscene c = d.AddComponent<DriveEndCutscene>();
 		c.Audio = d.AddComponent<AudioSource>();
 		c.DroneAudio = d.AddComponent<AudioSource>();
-		c.CarIdleSFX = C("car_idle");
-		c.EventSFX = C("woods_rustle");
-		c.MainCharDialogSFX = Cs("shane_line", 5);
-		c.SidekickDialogSFX = Cs("cooper_line", 2);
-		c.MechanicDialogSFX = Cs("wyatt_line", 5);
-		c.BlackTexture = T("black");
-		c.DisplayFont = F();
+		c.CarIdleSFX = Clip("car_idle");
+		c.EventSFX = Clip("woods_rustle");
+		c.MainCharDialogSFX = Clips("shane_line", 5);
+		c.SidekickDialogSFX = Clips("cooper_line", 2);
+		c.MechanicDialogSFX = Clips("wyatt_line", 5);
+		c.BlackTexture = Tex("black");
+		c.DisplayFont = DisplayFont();
 		c.MainChar = Person("Shane", -1, 0, 0, null, "walk", "idle");
 		c.Sidekick = Person("Cooper", 1, 0, 0, null, "walk", "idle");
 		c.Mechanic = Person("Wyatt", 10, 0, 20, null, "walk", "idle");
@@ -208,14 +208,14 @@ static class Scenes {
 		g.AddComponent<DeleteAfterOneShot>().Delay = 3;
 		RandomizedAudioSource r = g.AddComponent<RandomizedAudioSource>();
 		r.Audio = g.AddComponent<AudioSource>();
-		r.AudioClips = new[] { C(clip + "1"), C(clip + "2") };
+		r.AudioClips = new[] { Clip(clip + "1"), Clip(clip + "2") };
 		return g;
 	}
 
 	static GameObject Pulsing(GameObject g) {
 		g.AddComponent<Renderer>();
 		g.AddComponent<PulsateAlpha>().fadeLerpConstant = 1;
-		Watch(g, o => "colour " + Q(o.renderer.material.color.r, 1));
+		Watch(g, o => "colour " + Round(o.renderer.material.color.r, 1));
 		return g;
 	}
 
@@ -223,17 +223,17 @@ static class Scenes {
 	// worm parent's frame); the drop zones overlap at x 6..9; a muzzle flash burns for 1 second.
 	static void Arena() {
 		MainCamera(0, 9, -9).AddComponent<RotateCam>();
-		Watch(Camera.main.gameObject, g => "distance " + Q(g.GetComponent<RotateCam>().Distance, 1));
+		Watch(Camera.main.gameObject, g => "distance " + Round(g.GetComponent<RotateCam>().Distance, 1));
 		Go("ZombieManager").AddComponent<ZombieManager>();
 		Go("Objective").AddComponent<ObjectiveController>();
 
 		GameObject player = Box(Go("Player"), 1, 2, 1, false);
 		player.tag = "Player";
 		player.AddComponent<Rigidbody>().isKinematic = true;
-		player.AddComponent<PlayerMovement>().BloodSplatTexture = T("blood_splat");
+		player.AddComponent<PlayerMovement>().BloodSplatTexture = Tex("blood_splat");
 		Watch(player, g => {
 			PlayerMovement p = g.GetComponent<PlayerMovement>();
-			return "at " + R(g.transform.position, 2) + " health " + p.Health + " drop " + (p.OnDrop ? p.OnDrop.name : "none");
+			return "at " + Rounded(g.transform.position, 2) + " health " + p.Health + " drop " + (p.OnDrop ? p.OnDrop.name : "none");
 		});
 		Go("PlayerSpawn").AddComponent<PlayerSpawnScript>().PlayerPrefab = Prefab(player);
 
@@ -271,15 +271,15 @@ static class Scenes {
 		}
 		tunneler_segment head = ts.Segments[0];
 		head.Audio = Audio(head.gameObject, null);
-		head.MusicClip = C("worm_theme", 30);
+		head.MusicClip = Clip("worm_theme", 30);
 		head.SpittleProjectile = spit;
 		head.DustEffect = dust;
 		head.ExplosionEffect = boom;
 		head.Wormhole = hole;
-		head.BoulderExplosionSFX = Cs("boulder_explosion", 2);
-		head.ScreamSFX = Cs("worm_scream", 2);
-		head.SpawningEventSFX = Cs("worm_spawn", 1);
-		Watch(head.gameObject, g => "at " + R(g.transform.position, 5) + " health " + head.Health);
+		head.BoulderExplosionSFX = Clips("boulder_explosion", 2);
+		head.ScreamSFX = Clips("worm_scream", 2);
+		head.SpawningEventSFX = Clips("worm_spawn", 1);
+		Watch(head.gameObject, g => "at " + Rounded(g.transform.position, 5) + " health " + head.Health);
 
 		foreach(float x in new[] { 6f, 9f })
 			Box(Go("DropZone" + x, x, 0, 0), 6, 4, 6, true).AddComponent<DropBase>();

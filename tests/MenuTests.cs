@@ -10,7 +10,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// The menu's jobs: start, single player, host, join, leaderboards, options, version check, loading screen.
+// The menu: start, single player, host, join, leaderboards, options, version check, loading screen.
 public class MenuTests {
 
 	// Every WWW of the process goes to the proxy named in To (set before the first WWW): the web

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 9-21: the drive, its cutscene and the worm arena, played through the example's scenes.
+// The drive, its cutscene and the worm arena, played through the example's scenes.
 public class SceneTests {
 	static GUIRecord Tex(string name) { return GUI.frameControls.Last(c => c.text == name); }
 
