@@ -95,7 +95,7 @@ public class DriveSceneFallout : MonoBehaviour {
 			GUIStyle gizmo2 = new GUIStyle(gizmo);
 			gizmo2.alignment = TextAnchor.MiddleLeft;
 			
-			bool ugp = PlayerPrefs.GetInt("USINGGAMEPAD") == 1;
+			bool usingGamepad = PlayerPrefs.GetInt("USINGGAMEPAD") == 1;
 			
 			
 			// Pauses the game while the screen shows; both exits close the screen and set it back to 1
@@ -106,7 +106,7 @@ public class DriveSceneFallout : MonoBehaviour {
 			bool quit = false;
 			
 			float currentPosition = 115f;
-			if (ugp)
+			if (usingGamepad)
 			{		
 				GUI.DrawTexture (new Rect(160,currentPosition + 10, 30, 30), AButton);
 				// On a gamepad the cInput buttons also trigger, not only clicks.

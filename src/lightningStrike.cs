@@ -59,13 +59,13 @@ public class lightningStrike : MonoBehaviour
 	public virtual IEnumerator lightningStrikeCarriedExplosion()
 	{
 		Vector3 position = new Vector3(UnityEngine.Random.Range(negativexvectorrandomizer, positivexvectorrandomizer), UnityEngine.Random.Range(negativeyvectorrandomizer, positiveyvectorrandomizer), UnityEngine.Random.Range(negativezvectorrandomizer, positivezvectorrandomizer));
-		GameObject lighty = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithsparks, position, Quaternion.identity);
+		GameObject bolt = (GameObject)UnityEngine.Object.Instantiate(lightningstrikewithsparks, position, Quaternion.identity);
 		// The two branches differ only in the closing clip: strike3 or strike1, each with even
 		// odds.
 		if (UnityEngine.Random.value < 0.5f)
 		{
 			soundseconddelaymr = 0f;
-			dist = Vector3.Distance(base.transform.position, lighty.transform.position);
+			dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 			soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 			yield return new WaitForSeconds(soundseconddelaymr + soundseconddelayminimum);
 			AudioSource.PlayClipAtPoint(lightningHIT, base.transform.position);
@@ -76,7 +76,7 @@ public class lightningStrike : MonoBehaviour
 		else
 		{
 			soundseconddelaymr = 0f;
-			dist = Vector3.Distance(base.transform.position, lighty.transform.position);
+			dist = Vector3.Distance(base.transform.position, bolt.transform.position);
 			soundseconddelaymr = soundseconddelaymaximum * UnityEngine.Random.value + dist * sounddistancemultiplier;
 			yield return new WaitForSeconds(soundseconddelaymr + soundseconddelayminimum);
 			AudioSource.PlayClipAtPoint(lightningHIT, base.transform.position);

@@ -35,8 +35,8 @@ namespace UnityEngine {
 	// material and mesh: the first use on each component makes its own copy, as the engine does
 	// (so copies made by Instantiate do not share them).
 	public class Renderer : Component {
-		Material mat = new Material();
-		public Material material { get { if(mat.user != this) mat = new Material { color = mat.color, user = this }; return mat; } }
+		Material materialInUse = new Material();
+		public Material material { get { if(materialInUse.user != this) materialInUse = new Material { color = materialInUse.color, user = this }; return materialInUse; } }
 	}
 
 	public class Light : Behaviour {
@@ -49,8 +49,8 @@ namespace UnityEngine {
 	}
 
 	public class MeshFilter : Component {
-		Mesh m = new Mesh();
-		public Mesh mesh { get { if(m.user != this) m = new Mesh { uv = (Vector2[])m.uv.Clone(), user = this }; return m; } }
+		Mesh meshInUse = new Mesh();
+		public Mesh mesh { get { if(meshInUse.user != this) meshInUse = new Mesh { uv = (Vector2[])meshInUse.uv.Clone(), user = this }; return meshInUse; } }
 	}
 
 	public class Camera : Behaviour {
